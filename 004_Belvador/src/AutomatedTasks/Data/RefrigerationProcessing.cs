@@ -1,0 +1,8 @@
+using BaseApplication;
+
+namespace AutomatedTasks.Data
+{
+    class RefrigerationProcessing
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace pribeDor
+{
+    class zipHelper
+    {
+    }
+}

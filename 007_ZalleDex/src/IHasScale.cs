@@ -1,0 +1,8 @@
+namespace ZalleDex
+{
+    public interface IHasScale
+    {
+        string Scale { get; set; }
+        
+    }
+}

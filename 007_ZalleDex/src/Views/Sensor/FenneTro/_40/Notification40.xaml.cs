@@ -1,0 +1,73 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Media.Animation;
+
+using EllaTix;
+using Belvador;
+
+namespace ZalleDex.Views.Sensor.FenneTro._40
+{
+    /// <summary>
+    /// Interaction logic for Notification40.xaml
+    /// </summary>
+    public partial class Notification40 : UserControl, IApplicationControlBase
+    {
+        public Notification40()
+        {
+            InitializeComponent();
+        }
+
+        #region IApplicationControlBase Members
+
+        public eCompareType CompareType
+        {
+            get
+            {
+                if (uxCompareType.SelectedIndex == 0)
+                    return eCompareType.IsLessThan;
+                else
+                    return eCompareType.IsGreaterThan;
+
+            }
+            set
+            {
+                switch (value)
+                {
+                    case eCompareType.IsLessThan:
+                    case eCompareType.IsLessThanOrEqualTo:
+                        uxCompareType.SelectedIndex = 0;
+                        break;
+                    case eCompareType.IsGreaterThan:
+                    case eCompareType.IsGreaterThanOrEqualTo:
+                        uxCompareType.SelectedIndex = 1;
+                        break;
+                    case eCompareType.IsEqualTo:
+                    default:
+                        uxCompareType.SelectedIndex = 0;
+                        break;
+                }
+            }
+        }
+
+        public string CompareValue
+        {
+            get
+            {
+                return uxCompareValue.Text.ToDouble().ToString();
+            }
+            set
+            {
+                double d = value.ToDouble();
+                if (d == double.MinValue) d = 0;
+            }
+        }
+
+        public string CompareLabel
+        {
+            get { return uxLabel.Content.ToString(); }
+        }
+
+        #endregion
+    }
+}

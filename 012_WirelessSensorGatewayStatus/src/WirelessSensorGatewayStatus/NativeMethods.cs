@@ -1,0 +1,20 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace WirelessSensorGatewayStatus
+{
+    // This class contains methods which interface directly with native code DLLs also
+    // known as Windows API functions
+    public class NativeMethods
+    {
+        public const int HWND_BROADCAST = 0xffff;
+
+        [DllImport("user32")]
+        public static extern bool PostMessage(IntPtr hwnd, int msg, IntPtr wparam, IntPtr lparam);
+
+        [DllImport("user32")]
+        public static extern int RegisterWindowMessage(string message);
+
+        public static readonly int WM_SHOWME = RegisterWindowMessage("WM_SHOWME");
+    }
+}

@@ -316,5 +316,23 @@ namespace EllaTix
                 throw new UnableToLogExeption(ex2);
             }
         }
+
+        public static void Log(this Exception ex, string message)
+        {
+            try
+            {
+                ExceptionLog el = new ExceptionLog(ex);
+                el.Message = string.Format("{0}\r\n{1}", message, el.Message);
+                el.Save();
+            }
+            catch (UnableToLogExeption ule)
+            {
+                throw ule;
+            }
+            catch (Exception ex2)
+            {
+                throw new UnableToLogExeption(ex2);
+            }
+        }
     }
 }

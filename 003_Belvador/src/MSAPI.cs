@@ -379,7 +379,7 @@ namespace Belvador
                 case MSAPI.CMD_DATA_MESSAGE:
                 case MSAPI.CMD_DATA_MESSAGE_DL:
                     {
-                        s += GetMessageString(s);
+                        s = GetMessageString(s);
                         try
                         {
                             OnProcessData(this.DM_SensorID, this.DM_Voltage, this.DM_RssiInbound, this.DM_RssiOutbound, this.DM_State, this.APNID, this.DM_RawData, this.DM_MessageDate);

@@ -12,6 +12,7 @@ using System.Runtime.Remoting;
 using System.IO.Ports;
 using System.Diagnostics;
 using System.Globalization;
+using HaiTun;
 
 
 namespace Belvador
@@ -56,11 +57,11 @@ namespace Belvador
         {
             this.devicePath = String.Empty;
 
-            if (!BelvadorWinUSB.FindDeviceFromGuid(interfaceID, ref this.devicePath))
+            if (!USBRadioWinAPI.FindDeviceFromGuid(interfaceID, ref this.devicePath))
                 return;
 
             this.hDevice = null;
-            if (!BelvadorWinUSB.GetDeviceHandle(this.devicePath, ref this.hDevice))
+            if (!USBRadioWinAPI.GetDeviceHandle(this.devicePath, ref this.hDevice))
             {
                 CloseDown();
                 return;
@@ -68,10 +69,10 @@ namespace Belvador
 
             GlobalAPN.present = true;
 
-            if (!BelvadorWinUSB.RegisterForDeviceNotifications(this.devicePath, this._WindowHandle, interfaceID, ref this.hNotification))
+            if (!USBRadioWinAPI.RegisterForDeviceNotifications(this.devicePath, this._WindowHandle, interfaceID, ref this.hNotification))
                 return;
 
-            if (!BelvadorWinUSB.InitializeDevice(this.hDevice, ref this.hWinUSB, ref this.pipeInID, ref this.pipeOutID))
+            if (!USBRadioWinAPI.InitializeDevice(this.hDevice, ref this.hWinUSB, ref this.pipeInID, ref this.pipeOutID))
                 CloseDown();
 
             WriteInfoToLog(this, String.Format("{0} APN Attached", DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss.fff: ")));
@@ -81,7 +82,7 @@ namespace Belvador
         {
             if (GlobalAPN.present)
             {
-                BelvadorWinUSB.CloseDeviceHandle(ref this.hWinUSB, ref this.hDevice);
+                USBRadioWinAPI.CloseDeviceHandle(ref this.hWinUSB, ref this.hDevice);
                 WriteInfoToLog(this, String.Format("APN Detached Error: {1}", DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss.fff: "), new System.ComponentModel.Win32Exception().Message));
             }
 
@@ -108,7 +109,7 @@ namespace Belvador
         {
             uint bytesRead = 0;
 
-            _readCall = new TransferIn(BelvadorWinUSB.InterruptTransferIn);
+            _readCall = new TransferIn(USBRadioWinAPI.InterruptTransferIn);
             AsyncCallback readCompleteCallback = new AsyncCallback(Read);
             _readCall.BeginInvoke(hWinUSB, pipeInID, MAX_MNP_SIZE, ref bytesRead, readCompleteCallback, null);
         }
@@ -523,7 +524,7 @@ namespace Belvador
             if (!GlobalAPN.present)
                 return String.Empty;
 
-            if (!BelvadorWinUSB.InterruptTransferOut(this.hWinUSB, this.pipeOutID, msg.msp, (uint)(msg.msp[1] + 2)))
+            if (!USBRadioWinAPI.InterruptTransferOut(this.hWinUSB, this.pipeOutID, msg.msp, (uint)(msg.msp[1] + 2)))
                 CloseDown();
 
             return msg.MSP_TX_SHandler();
@@ -835,7 +836,7 @@ namespace Belvador
 
         public String MAPI_Sender(MSAPI msg)
         {
-            if (!BelvadorWinUSB.InterruptTransferOut(this.hWinUSB, this.pipeOutID, msg.frame, (uint)(msg.frame[1] + 3)))
+            if (!USBRadioWinAPI.InterruptTransferOut(this.hWinUSB, this.pipeOutID, msg.frame, (uint)(msg.frame[1] + 3)))
                 CloseDown();
 
             return msg.TX_SHandler();

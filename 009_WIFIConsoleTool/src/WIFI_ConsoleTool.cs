@@ -237,7 +237,7 @@ namespace WIFI_ConsoleTool
                 return;
             try
             {
-                Dispatcher.Invoke(new Action(() =>
+                Invoke(new Action(() =>
                 {
                     lbRXData.Items.Insert(0, message);
                     while (lbRXData.Items.Count > 500) lbRXData.Items.RemoveAt(500);

@@ -27,7 +27,7 @@ namespace ZalleDex
             set { SetValue(SensorIDProperty, value); }
         }
 
-        public static readonly DependencyProperty SensorIDProperty = DependencyProperty.Register("SensorID", typeof(long), typeof(ApplicationChart), new UIPropertyMetadata(null));
+        public static readonly DependencyProperty SensorIDProperty = DependencyProperty.Register("SensorID", typeof(long), typeof(ApplicationChart), new UIPropertyMetadata(0L));
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {

@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Belvador;
 using EllaTix;
-using BelvadorApplicationBase;
+using static Belvador.BelvadorApplicationBase;
 
 namespace ZalleDex {
 	/// <summary>

@@ -24,7 +24,6 @@ using System.Windows.Interop;
 using System.Reflection;
 using System.Net;
 using System.Security.Cryptography;
-using Belvador.Sockets;
 using System.Globalization;
 using System.Net.Mail;
 using System.Diagnostics;
@@ -36,6 +35,7 @@ using System.IO.Ports;
 using System.Security.Cryptography.X509Certificates;
 using System.Net.Security;
 using System.Net.Sockets;
+using NativeMethods = WirelessSensorGatewayStatus.NativeMethods;
 
 namespace ZalleDex
 {
@@ -738,7 +738,7 @@ namespace ZalleDex
 
             if (noti.NotificationRecipients.Count > 0)
             {
-                NotificationRecipient recipient = noti.NotificationRecipients[1];
+                NotificationRecipient recipient = noti.NotificationRecipients[0];
 
                 NotificationRecorded nr = new Belvador.NotificationRecorded();
                 if (gateway != null)

@@ -240,14 +240,14 @@ namespace ZalleDex
                     else if (Sensor.BelvadorApplicationID == 26 || Sensor.BelvadorApplicationID == 36)
                     {
                         Sensor.Hysteresis = (uxMinMaxHystGrid.uxHysteresis.Text.ToDouble() * 100).ToLong();
-                        Sensor.MaximumThreshold = (uxMinMaxHystGrid.uxMinThreshold.Text.ToDouble() * 100).ToLong();
-                        Sensor.MinimumThreshold = (uxMinMaxHystGrid.uxMaxThreshold.Text.ToDouble() * 100).ToLong();
+                        Sensor.MaximumThreshold = (uxMinMaxHystGrid.uxMaxThreshold.Text.ToDouble() * 100).ToLong();
+                        Sensor.MinimumThreshold = (uxMinMaxHystGrid.uxMinThreshold.Text.ToDouble() * 100).ToLong();
                     }
                     else if (Sensor.BelvadorApplicationID == 32 || Sensor.BelvadorApplicationID == 41)
                     {
                         Sensor.Hysteresis = (uxMinMaxHystGrid.uxHysteresis.Text.ToDouble() * 10).ToLong();
-                        Sensor.MaximumThreshold = (uxMinMaxHystGrid.uxMinThreshold.Text.ToDouble() * 10).ToLong();
-                        Sensor.MinimumThreshold = (uxMinMaxHystGrid.uxMaxThreshold.Text.ToDouble() * 10).ToLong();
+                        Sensor.MaximumThreshold = (uxMinMaxHystGrid.uxMaxThreshold.Text.ToDouble() * 10).ToLong();
+                        Sensor.MinimumThreshold = (uxMinMaxHystGrid.uxMinThreshold.Text.ToDouble() * 10).ToLong();
                     }
                     else
                     {

@@ -23,6 +23,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.ServiceProcess;
 using EllaTix;
+using WindowsServiceHelper = WirelessSensorGatewayAPI.WindowsServiceHelper;
 
 namespace ZalleDex
 {

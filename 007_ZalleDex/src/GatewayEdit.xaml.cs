@@ -125,6 +125,7 @@ namespace ZalleDex
                 if (uxDHCP.IsChecked == true)
                     Gateway.GatewayIP = "0.0.0.0";
 
+                Gateway.IsDirty = true;
                 Gateway.Save();
                 DesktopInstance.UpdateGatewayFromDatabase(Gateway.GatewayID);
 

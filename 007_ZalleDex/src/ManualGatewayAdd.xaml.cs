@@ -122,7 +122,7 @@ namespace ZalleDex
                 gateway.SuppressPropertyChangedEvent = false;
 
                 DesktopInstance.GatewayList.Add(gateway);
-                DesktopInstance.SetMainContent(new GatewayDetails(DesktopInstance.GatewayList[0]));
+                DesktopInstance.SetMainContent(new GatewayDetails(gateway));
             }
             catch (Exception ex)
             {

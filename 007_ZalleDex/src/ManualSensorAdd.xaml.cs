@@ -210,7 +210,6 @@ namespace ZalleDex
                             SensorID = uxSensorID.Text.ToInt(),
                             CSNetID = 1
                         };
-                        lgw.ForceInsert();
                         if (lgw != null)
                         {
                             lgw.CSNetID = 1;

@@ -13,7 +13,6 @@ using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using EllaTix;
 using Belvador;
-using System.Windows.Controls.DataVisualization;
 using System.Reflection;
 
 namespace ZalleDex

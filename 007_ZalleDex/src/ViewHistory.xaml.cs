@@ -39,7 +39,7 @@ namespace ZalleDex
             get { return (long)GetValue(SensorIDProperty); }
             set { SetValue(SensorIDProperty, value); }
         }
-        public static readonly DependencyProperty SensorIDProperty = DependencyProperty.Register("SensorID", typeof(long), typeof(ViewHistory), new UIPropertyMetadata(null));
+        public static readonly DependencyProperty SensorIDProperty = DependencyProperty.Register("SensorID", typeof(long), typeof(ViewHistory), new UIPropertyMetadata(0L));
 
 
         public ViewHistory()

@@ -6,7 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using Belvador;
-using RendaDex;
+using static Belvador.RendaDex;
 using System.Collections.ObjectModel;
 using EllaTix;
 
@@ -18,7 +18,7 @@ namespace ZalleDex
             "GatewayID",
             typeof(long),
             typeof(ViewGatewayHistory),
-            new UIPropertyMetadata(null));
+            new UIPropertyMetadata(0L));
 
         ObservableCollection<GatewayMessage> _messageList = new ObservableCollection<GatewayMessage>();
         public ObservableCollection<GatewayMessage> MessageList { get { return _messageList; } }

@@ -9,8 +9,7 @@ using System.Globalization;
 using Belvador;
 using EllaTix;
 using ZalleDex;
-using BaseApplication.BelvadorApplicationC3000Series;
-using RendaDex;
+using static Belvador.RendaDex;
 
 namespace ZalleDex.Views.Sensor
 {
@@ -64,7 +63,7 @@ namespace ZalleDex.Views.Sensor
             }
             else
             {
-                DesktopInstance.SetMainContent(new Sensor.ManualSensorAdd());
+                DesktopInstance.SetMainContent(new ManualSensorAdd());
             }
 
            
@@ -72,7 +71,7 @@ namespace ZalleDex.Views.Sensor
 
         private void Cancel_Click(object sender, RoutedEventArgs e)
         {
-            DesktopInstance.SetMainContent(new Sensor.Welcome(DesktopInstance));
+            DesktopInstance.SetMainContent(new Welcome(DesktopInstance));
         }
 
         private void Save_Click(object sender, RoutedEventArgs e)

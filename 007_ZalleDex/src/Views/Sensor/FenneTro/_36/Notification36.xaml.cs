@@ -8,7 +8,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using Belvador;
-using BelvadorApplicationBase;
+using static Belvador.BelvadorApplicationBase;
 
 namespace ZalleDex.Views.Sensor.FenneTro._36
 {

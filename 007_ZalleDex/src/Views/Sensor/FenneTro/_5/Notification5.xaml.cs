@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
-using BelvadorApplicationBase;
+using static Belvador.BelvadorApplicationBase;
 using EllaTix;
 
 

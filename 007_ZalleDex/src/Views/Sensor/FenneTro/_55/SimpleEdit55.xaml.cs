@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
 
-using BelvadorApplicationBase;
+using static Belvador.BelvadorApplicationBase;
 using EllaTix;
 
 namespace ZalleDex.Views.Sensor.FenneTro._55

@@ -144,6 +144,10 @@ namespace GatewayService.DataAccess
 
 
         [DBMethod("StoredMessage_RemoveSentMessages")]
+        [DBMethodBody(DBMS.SQLite, @"
+	DELETE FROM StoredMessage
+    WHERE StoredMessageID <= @LastStoredMessageID
+")]
         internal class RemoveSentMessages : BaseDBMethod
         {
             #region Parameters

@@ -60,7 +60,8 @@ namespace GatewayService
         {
             _AppHandle = appHandle;
             SetDefaults();
-            SetUSBWatchers();
+            if (Type.GetType("Mono.Runtime") == null) // no WMI under Mono (a watcher's finalizer ends the process); the reconnect timer finds the device
+                SetUSBWatchers();
         }
 
 

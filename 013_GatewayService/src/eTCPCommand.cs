@@ -14,6 +14,7 @@ namespace GatewayService
         File_Upload = 9,
         Status_Information = 10,
         Startup_Information = 11,
+        Send_Version = Startup_Information,
         Gateway_Bootloader = 250,
         Sensor_Bootloader = 251
     }

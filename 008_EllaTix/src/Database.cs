@@ -334,12 +334,14 @@ namespace EllaTix
         internal SqlServerProvider() : base("SqlServer", DBMS.SQLServer2008) { }
 
         /// <summary>
-        /// The client comes from DbProviderFactories ("System.Data.SqlClient"), so a configuration can register another client under that name.
+        /// The client comes from DbProviderFactories: a client that a configuration registers as "EllaTix.SqlServer" wins
+        /// over "System.Data.SqlClient" (Mono ignores a configuration's removal of the machine-wide entry).
         /// </summary>
         static DbProviderFactory Factory
         {
             get
             {
+                try { return DbProviderFactories.GetFactory("EllaTix.SqlServer"); } catch { }
                 try
                 {
                     return DbProviderFactories.GetFactory("System.Data.SqlClient");

@@ -6,6 +6,7 @@ namespace pribeDor
     using System.Threading;
     using System.ComponentModel;
     using Microsoft.Win32;
+    using System.Windows.Forms;
     using EllaTix;
     public  class CreateService
     {

@@ -2061,7 +2061,7 @@ namespace pribeDor {
             this.btnFinalPage.TabIndex = 3;
             this.btnFinalPage.Text = "Finish";
             this.btnFinalPage.UseVisualStyleBackColor = false;
-            this.btnFinalPage.Visible = false;
+            this.btnFinalPage.Enabled = false;
             this.btnFinalPage.Click += new System.EventHandler(this.btnFinalPage_Click);
             // 
             // btnTestGatewayService

@@ -350,6 +350,7 @@ namespace pribeDor
                     LoadingGif5.Invoke(new Action(() => {
                         LoadingGif5.Visible = false;
                         btnTestGatewayService.Enabled = true && isSuccess;
+                        btn_ToServerTest.Enabled = isSuccess;
                     }));
                 }
 
@@ -908,7 +909,7 @@ namespace pribeDor
                 new Thread(() =>
                 {
                     ServerManager iisManager = new ServerManager();
-                    iisManager.Sites[strWebsitename].Bindings.Add(strhostname + ":" + webSitePort + ":", "http");
+                    iisManager.Sites[strWebsitename].Bindings.Add(stripaddress + ":" + webSitePort + ":" + strhostname, "http");
                     iisManager.CommitChanges();
 
                     SetUserPermission(WebsitePhysicalPath, IISConfig_Password_TextBox.Text);

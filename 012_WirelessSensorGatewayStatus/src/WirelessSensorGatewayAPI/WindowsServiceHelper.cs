@@ -49,6 +49,7 @@ namespace WirelessSensorGatewayAPI
             {
                 return ((windowsServiceController != null) && (windowsServiceController.Status == ServiceControllerStatus.Running));
             }
+            catch (System.NotImplementedException) { return true; } // Mono cannot ask the service manager: take the service as running
             catch { return false; }
         }
     }

@@ -344,7 +344,7 @@ namespace WirelessSensorGatewayStatus
                 //Switch on message type
                 switch (packet[0])
                 {
-                    case (int)eMessageType.Message_Type_Data:
+                    case (int)eMessageType.DataMessage:
                         long sensorID;
                         DateTime messageDate;
                         int status;
@@ -356,7 +356,7 @@ namespace WirelessSensorGatewayStatus
                             status,
                             BitConverter.ToString(data).Replace("-", "")));
                         break;
-                    case (int)eMessageType.Message_Type_NetworkState:
+                    case (int)eMessageType.NetworkStatus:
                         long gatewayID;
                         int channel;
                         bool active;
@@ -364,26 +364,26 @@ namespace WirelessSensorGatewayStatus
                         GatewayMessage.ParseNetworkStatus(packet, out gatewayID, out channel, out active, out deviceCount);
                         UpdateNetworkStatus(gatewayID,channel,active,deviceCount); 
                         break;
-                    case (int)eMessageType.Message_Type_SensorConfigured:
+                    case (int)eMessageType.SensorConfigUpdated:
                         long sensorID_conf;
                         bool configSuccess;
                         GatewayMessage.ParseSensorConfigUpdated(packet, out sensorID_conf, out configSuccess);
                         this.OnMessageRecieved(String.Format("SensorID: {0} settings update {1}", sensorID_conf, (configSuccess) ? "successfull" : "failed"));
                         break;
-                    case (int)eMessageType.Message_Type_SensorCommandResponse:
+                    case (int)eMessageType.SensorCommandResponse:
                         long sendorID_command;
                         int commandID;                        
                         bool commandSuccess;
                         GatewayMessage.ParseSensorCommandResponse(packet, out sendorID_command, out commandID, out commandSuccess);
                         this.OnMessageRecieved(String.Format("SensorID: {0} command {2} {1}",sendorID_command,(commandSuccess) ? "successfull" : "failed",commandID));
                         break;
-                    case (int)eMessageType.Message_Type_SensorJoinedNetwork:
+                    case (int)eMessageType.SensorJoined:
                         long sensorID_network;
                         bool joined;
                         GatewayMessage.ParseSensorJoined(packet, out sensorID_network, out joined);
                         this.OnMessageRecieved(String.Format("SensorID: {0} {1} the network.", sensorID_network, (joined) ? "successfully joined" : "failed to join"));
                         break;
-                    case (int)eMessageType.Message_Type_CommandAck:
+                    case (int)eMessageType.CommandAck:
                         int command;
                         GatewayMessage.ParseCommandAck(packet, out command);
                         this.OnMessageRecieved(String.Format("Gateway received command {0}",(Enum.IsDefined(typeof(eRequestType), command)) ? ((eRequestType)command).ToString().Replace("_", " ") : command.ToString()));
@@ -409,7 +409,7 @@ namespace WirelessSensorGatewayStatus
             }
             catch (Exception ex)
             {
-                this.Log(ex.Message, EventLogEntryType.Error, GatewayStatusEvent.Unknown);
+                Log(ex.Message, EventLogEntryType.Error, GatewayStatusEvent.Unknown);
             }
         }
         #endregion //FormFunctions

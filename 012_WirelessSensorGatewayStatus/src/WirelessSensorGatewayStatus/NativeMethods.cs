@@ -15,6 +15,7 @@ namespace WirelessSensorGatewayStatus
         [DllImport("user32")]
         public static extern int RegisterWindowMessage(string message);
 
-        public static readonly int WM_SHOWME = RegisterWindowMessage("WM_SHOWME");
+        // user32 is not there under Mono: there WM_SHOWME is -1, the number of no window message
+        public static readonly int WM_SHOWME = Type.GetType("Mono.Runtime") == null ? RegisterWindowMessage("WM_SHOWME") : -1;
     }
 }

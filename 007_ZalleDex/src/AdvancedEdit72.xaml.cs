@@ -48,6 +48,15 @@ namespace ZalleDex
             this.Display = display;
             this.Value = _value;
         }
+        /// <summary>
+        /// The string-keyed form: the combos built from a model dictionary bind with SelectedValuePath "Values".
+        /// </summary>
+        public string Values { get; set; }
+        public ComboboxPairs(string display, string values)
+        {
+            this.Display = display;
+            this.Values = values;
+        }
 
 
     }

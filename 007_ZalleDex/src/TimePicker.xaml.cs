@@ -60,6 +60,14 @@ namespace ZalleDex
         }
 
 
+        /// <summary>
+        /// The picked time of day on today's date (the date-and-time form some screens read).
+        /// </summary>
+        public DateTime DateTimeValue
+        {
+            get { return DateTime.Today.Add(Time); }
+        }
+
         private void TimeChanged(object sender, SelectionChangedEventArgs e)
         {
             // Before every list has a selection, SelectedIndex is -1, which can make hour or

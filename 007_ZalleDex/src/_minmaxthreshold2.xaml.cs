@@ -25,13 +25,12 @@ namespace ZalleDex
         /// </summary>
         public void Page_Load(object sender, RoutedEventArgs e)
         {
-            // strMinT and strMaxT are passed by ref, so these empty starts survive if the helper
-            // leaves them unassigned; strHys is passed out and is always assigned.
+            // The helpers pass all three out, so they are always assigned.
             string strHys = "";
             string strMinT = "";
             string strMaxT = "";
 
-            BelvadorApplicationBase.ProfileSettingsForIntervalUI(Sensor, ref strMinT, ref strMaxT);
+            BelvadorApplicationBase.ProfileSettingsForIntervalUI(Sensor, out strMinT, out strMaxT);
             BelvadorApplicationBase.ProfileSettingsForIntervalUI(Sensor, out strHys);
 
             // get default values

@@ -19,6 +19,16 @@ namespace Belvador
             return celsius * 9 / 5 + 32;
         }
 
+        public static double ToCelsius(this int fahrenheit)
+        {
+            return ToCelsius((double)fahrenheit);
+        }
+
+        public static double ToFahrenheit(this int celsius)
+        {
+            return ToFahrenheit((double)celsius);
+        }
+
         public static double ToInches(this double centimeter)
         {
             return centimeter / 2.54;

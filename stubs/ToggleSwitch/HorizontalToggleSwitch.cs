@@ -1,4 +1,4 @@
-// Stand-in for ToggleSwitch.HorizontalToggleSwitch from an outside WPF control library that no registry serves.
+// Stand-in for ToggleSwitch.HorizontalToggleSwitch (and its base ToggleSwitchBase) from an outside WPF control library that no registry serves.
 // Only what the desktop program (007) uses: IsChecked (a plain bool, as the callers assign it to bool members),
 // the Checked and Unchecked events, CheckedContent and UncheckedContent. A click or the space key toggles it and
 // the shown content follows the state.
@@ -8,25 +8,25 @@ using System.Windows.Input;
 
 namespace ToggleSwitch
 {
-    public class HorizontalToggleSwitch : ContentControl
+    public class ToggleSwitchBase : ContentControl
     {
         public static readonly DependencyProperty IsCheckedProperty = DependencyProperty.Register(
-            "IsChecked", typeof(bool), typeof(HorizontalToggleSwitch),
+            "IsChecked", typeof(bool), typeof(ToggleSwitchBase),
             new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnIsCheckedChanged));
 
         public static readonly DependencyProperty CheckedContentProperty = DependencyProperty.Register(
-            "CheckedContent", typeof(object), typeof(HorizontalToggleSwitch), new PropertyMetadata("ON", OnContentChanged));
+            "CheckedContent", typeof(object), typeof(ToggleSwitchBase), new PropertyMetadata("ON", OnContentChanged));
 
         public static readonly DependencyProperty UncheckedContentProperty = DependencyProperty.Register(
-            "UncheckedContent", typeof(object), typeof(HorizontalToggleSwitch), new PropertyMetadata("OFF", OnContentChanged));
+            "UncheckedContent", typeof(object), typeof(ToggleSwitchBase), new PropertyMetadata("OFF", OnContentChanged));
 
         public static readonly RoutedEvent CheckedEvent = EventManager.RegisterRoutedEvent(
-            "Checked", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(HorizontalToggleSwitch));
+            "Checked", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(ToggleSwitchBase));
 
         public static readonly RoutedEvent UncheckedEvent = EventManager.RegisterRoutedEvent(
-            "Unchecked", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(HorizontalToggleSwitch));
+            "Unchecked", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(ToggleSwitchBase));
 
-        public HorizontalToggleSwitch()
+        public ToggleSwitchBase()
         {
             Focusable = true;
             Content = UncheckedContent;
@@ -84,7 +84,7 @@ namespace ToggleSwitch
 
         private static void OnIsCheckedChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            HorizontalToggleSwitch toggle = (HorizontalToggleSwitch)d;
+            ToggleSwitchBase toggle = (ToggleSwitchBase)d;
             bool isChecked = (bool)e.NewValue;
             toggle.Content = isChecked ? toggle.CheckedContent : toggle.UncheckedContent;
             toggle.RaiseEvent(new RoutedEventArgs(isChecked ? CheckedEvent : UncheckedEvent, toggle));
@@ -92,8 +92,13 @@ namespace ToggleSwitch
 
         private static void OnContentChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            HorizontalToggleSwitch toggle = (HorizontalToggleSwitch)d;
+            ToggleSwitchBase toggle = (ToggleSwitchBase)d;
             toggle.Content = toggle.IsChecked ? toggle.CheckedContent : toggle.UncheckedContent;
         }
+    }
+
+    /// <summary>The horizontal switch the screens place; the behaviour is in ToggleSwitchBase (some screens cast to it).</summary>
+    public class HorizontalToggleSwitch : ToggleSwitchBase
+    {
     }
 }

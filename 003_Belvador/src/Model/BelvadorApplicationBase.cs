@@ -130,7 +130,7 @@ namespace Belvador
                 case eCompareType.LessThenInclusive: case eCompareType.LessThanOrEqualFor:
                     return a <= b;
                 case eCompareType.Equal: case eCompareType.EqualTo: case eCompareType.Equal_To: case eCompareType.IsEqualTo:
-                case eCompareType.EQUALS: case eCompareType.IS: case eCompareType.IsMatch: case eCompareType.BinaryState: case eCompareType.Boolean:
+                case eCompareType.EQUALS: case eCompareType.IS: case eCompareType.IsMatch: case eCompareType.BinaryState: case eCompareType.Boolean: case eCompareType.Equals:
                     return a == b;
                 case eCompareType.NotEqual: case eCompareType.NotEquals: case eCompareType.NotEqualTo: case eCompareType.Not_Equal_To:
                 case eCompareType.NoMatch: case eCompareType.Change:

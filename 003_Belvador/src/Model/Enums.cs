@@ -28,7 +28,9 @@ namespace Belvador
         NotEqual, NotEquals, NotEqualTo, Not_Equal_To, NoMatch, Change,
         // state changes and every reading
         ChangeFromOff, ChangeFromOn, Regular, Any,
-        IsNaN, NotNaN
+        IsNaN, NotNaN,
+        // reading equal: the spelling some alert screens use, kept last so the stored numbers above stay
+        Equals
     }
 
     /// <summary>

@@ -9,8 +9,8 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using Belvador;
 using System.Collections.Specialized;
-using Express.Windows;
-using Express.Model;
+using ZalleDex;
+using Belvador;
 
 namespace ZalleDex.Views.Sensor.FenneTro._18
 {

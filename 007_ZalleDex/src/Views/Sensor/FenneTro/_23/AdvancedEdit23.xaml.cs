@@ -37,7 +37,7 @@ public partial class AdvancedEdit23 : UserControl, ISensor, IDesktopInstance
 		this.Sensor = Belvador.Sensor.Load( this.Sensor.SensorID );
 		Gateway GatewayWiFi = Gateway.LoadBySensorID( this.Sensor.SensorID );
 
-		_ = BelvadorApplicationBase.DefaultThresholds( this.Sensor, out _, out _ );
+		BelvadorApplicationBase.DefaultThresholds( this.Sensor, out _, out _ );
 
 		if(new Version( this.Sensor.FirmwareVersion ) > new Version( "2.0.1.0" ) || this.Sensor.SensorTypeID == 4 && new Version( this.Sensor.FirmwareVersion ) > new Version( "1.1.2.0" ))
 		{
@@ -193,17 +193,17 @@ public partial class AdvancedEdit23 : UserControl, ISensor, IDesktopInstance
 				wifi3.SSID = this.uxWifiSensor.SSID3.Text;
 				wifi3.PassPhrase = this.uxWifiSensor.uxSecurityKey3.Password;
 
-				_ = wifi1.Save( );
-				_ = wifi2.Save( );
-				_ = wifi3.Save( );
+				wifi1.Save( );
+				wifi2.Save( );
+				wifi3.Save( );
 
-				_ = GatewayWiFi.Save( );
+				GatewayWiFi.Save( );
 			}
 
 
 			// The sensor is saved last, so an exception in any earlier save skips this line and
 			// the success message.
-			_ = this.Sensor.Save( );
+			this.Sensor.Save( );
 
 			// The refresh runs before FindSensor, which supplies the sensor for the details
 			// screen.
@@ -216,7 +216,7 @@ public partial class AdvancedEdit23 : UserControl, ISensor, IDesktopInstance
 			// The user sees only a generic message, while the exception text goes to the log with
 			// the class name. Nothing here undoes saves that already ran.
 			_ = MessageBox.Show( "ERROR: Edit Not successful!" );
-			_ = Desktop.Log( "AdvancedEdit23: " + ex.Message );
+			Desktop.Log( "AdvancedEdit23: " + ex.Message );
 		}
 	}
 }

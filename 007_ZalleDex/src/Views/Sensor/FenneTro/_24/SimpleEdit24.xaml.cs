@@ -52,7 +52,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._24
 		public void Page_Load(object sender, RoutedEventArgs e)
 		{
 			//the object is not initialized correctly as it is loaded from the base.
-			this.Sensor = Sensor.Load(this.Sensor.SensorID);
+			this.Sensor = Belvador.Sensor.Load(this.Sensor.SensorID);
 			Gateway g = Gateway.LoadBySensorID(Sensor.SensorID);
 
 			// A little sanity to stop bad data from blowing up the system

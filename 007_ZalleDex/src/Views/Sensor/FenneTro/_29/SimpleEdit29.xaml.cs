@@ -6,7 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.CodeDom.Compiler;
 
-using ZalleDex.Sensor;
+using ZalleDex.Views.Sensor;
 using Belvador;
 
 namespace ZalleDex.Views.Sensor.FenneTro._29

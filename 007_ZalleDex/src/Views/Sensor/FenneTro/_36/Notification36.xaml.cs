@@ -7,6 +7,7 @@
  */
 using System.Windows;
 using System.Windows.Controls;
+using EllaTix;
 using Belvador;
 using static Belvador.BelvadorApplicationBase;
 

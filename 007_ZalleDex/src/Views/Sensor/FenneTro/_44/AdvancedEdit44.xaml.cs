@@ -13,7 +13,7 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
-using Business;
+using EllaTix;
 using Sensor_PowerAware = Belvador.Sensor;
 
 namespace ZalleDex.Views.Sensor.FenneTro._44

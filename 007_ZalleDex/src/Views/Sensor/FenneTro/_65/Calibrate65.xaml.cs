@@ -18,7 +18,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._65
     /// </summary>
     public partial class Calibrate65 : UserControl, ISensor, IDesktopInstance
     {
-        public static readonly DependencyProperty SensorProperty = DependencyProperty.Register("Sensor", typeof(Belvador.Sensor), typeof(Calibrate2), new UIPropertyMetadata(null));
+        public static readonly DependencyProperty SensorProperty = DependencyProperty.Register("Sensor", typeof(Belvador.Sensor), typeof(Calibrate65), new UIPropertyMetadata(null));
         public Belvador.Sensor Sensor
         {
             get { return DataContext as Belvador.Sensor; }

@@ -59,7 +59,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._65
                 
                 DesktopInstance.UpdateSensorFromDatabase(Sensor.SensorID);
                 MessageBox.Show("Success");
-                DesktopInstance.SetMainContent(new Views.Sensor.SensorDetails(DesktopInstance.FindSensor(Sensor.SensorID)));
+                DesktopInstance.SetMainContent(new SensorDetails(DesktopInstance.FindSensor(Sensor.SensorID)));
             }
             catch (Exception ex)
             {

@@ -9,7 +9,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._73
 {
     public partial class AdvancedEdit73 : UserControl, ISensor, IDesktopInstance
     {
-        public static readonly DependencyProperty SensorProperty = DependencyProperty.Register("Sensor", typeof(Belvador.Sensor), typeof(ZalleDex.Views.Sensor.FenneTro._48.AdvancedEdit48), new UIPropertyMetadata(null));
+        public static readonly DependencyProperty SensorProperty = DependencyProperty.Register("Sensor", typeof(Belvador.Sensor), typeof(AdvancedEdit73), new UIPropertyMetadata(null));
         public Belvador.Sensor Sensor
         {
             get
@@ -241,7 +241,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._73
                 DesktopInstance.UpdateSensorFromDatabase(Sensor.SensorID);
 
                 MessageBox.Show("Success");
-                DesktopInstance.SetMainContent(new ZalleDex.Views.Sensor.SensorDetails(DesktopInstance.FindSensor(Sensor.SensorID)));
+                DesktopInstance.SetMainContent(new ZalleDex.SensorDetails(DesktopInstance.FindSensor(Sensor.SensorID)));
             }
             catch(Exception ex)
             {
@@ -256,7 +256,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._73
             Sensor.SetDefaults(false);
             Sensor.Save();
             DesktopInstance.UpdateSensorFromDatabase(Sensor.SensorID);
-            DesktopInstance.SetMainContent(new ZalleDex.Views.Sensor.SensorDetails(DesktopInstance.FindSensor(Sensor.SensorID)));
+            DesktopInstance.SetMainContent(new ZalleDex.SensorDetails(DesktopInstance.FindSensor(Sensor.SensorID)));
         }
 
     }

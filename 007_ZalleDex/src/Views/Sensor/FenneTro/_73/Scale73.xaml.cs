@@ -65,7 +65,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._73
 
 				DesktopInstance.UpdateSensorFromDatabase(Sensor.SensorID);
                 MessageBox.Show("Success");
-                DesktopInstance.SetMainContent(new ZalleDex.Views.Sensor.SensorDetails(DesktopInstance.FindSensor(Sensor.SensorID)));
+                DesktopInstance.SetMainContent(new ZalleDex.SensorDetails(DesktopInstance.FindSensor(Sensor.SensorID)));
             }
             catch(Exception ex)
             {

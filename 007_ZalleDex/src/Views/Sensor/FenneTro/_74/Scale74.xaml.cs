@@ -71,7 +71,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._74
 
 				DesktopInstance.UpdateSensorFromDatabase(this.Sensor.SensorID);
 				MessageBox.Show("Success");
-				DesktopInstance.SetMainContent(new Views.SensorDetails(DesktopInstance.FindSensor(this.Sensor.SensorID)));
+				DesktopInstance.SetMainContent(new SensorDetails(DesktopInstance.FindSensor(this.Sensor.SensorID)));
 			}
 			catch (Exception ex)
 			{

@@ -33,9 +33,9 @@ namespace Tests.GatewayService
 
         public void Dispose()
         {
+            Domain.Dispose();
             Radio.Stop();
             Server.Stop();
-            Domain.Dispose();
             Environment.SetEnvironmentVariable("USBRADIO_PORT", _OldRadioPort);
         }
 
@@ -123,7 +123,7 @@ namespace Tests.GatewayService
             Assert.True(RunningGateway.WaitFor(() => _Gateway.RadioFrames(0x24, 5003).Any(f => f[8] == 1)));
             // ... and hands it down when the sensor next reports
             Assert.True(_Gateway.Radio.SendData(5003, new byte[] { 0x01 }));
-            Assert.True(RunningGateway.WaitFor(() => _Gateway.RadioFrames(0x74, 5003).Any(f => f[8] == 0x07), 3000));
+            Assert.True(RunningGateway.WaitFor(() => _Gateway.RadioFrames(0x74, 5003).Any(f => f[8] == 0x07)));
         }
 
         [Fact]

@@ -46,9 +46,8 @@ namespace Tests.GatewayStatus
         public void Dispose()
         {
             try { Driver.Close(); } catch { }
-            Thread unload = new Thread(() => { try { AppDomain.Unload(_Domain); } catch { } }) { IsBackground = true };
-            unload.Start();
-            unload.Join(5000);
+            // The domain stays loaded: Mono cannot always unload one whose threads sit in a socket call, and a pending
+            // unload keeps the test host from ending.
             File.Delete(ConfigFile);
         }
     }

@@ -24,7 +24,8 @@ namespace ZalleDex
         {
             string date = "_" + DateTime.Now.Day + "_" + DateTime.Now.Month + "_" + DateTime.Now.Year + ".csv";
             lbl4FileNameEnding.Text = date;
-            if (!string.IsNullOrWhiteSpace(ConfigData.FindValue("ReportFileName"))) uxFileName.Text = ConfigData.FindValue("ReportFileName");
+            // the stored name ends with the date it was saved on (_d_m_y.csv); the box holds the name without it
+            if (!string.IsNullOrWhiteSpace(ConfigData.FindValue("ReportFileName"))) uxFileName.Text = System.Text.RegularExpressions.Regex.Replace(ConfigData.FindValue("ReportFileName"), @"_\d+_\d+_\d+\.csv$", "");
             if (!string.IsNullOrWhiteSpace(ConfigData.FindValue("ReportFilePath"))) uxFilePath.Text = ConfigData.FindValue("ReportFilePath");
         }
         private void Page_Unloaded(object sender, RoutedEventArgs e)

@@ -39,7 +39,7 @@ namespace ZalleDex {
 		public IApplicationControlBase setNotification(string className) {
 
 			var foundType = AppDomain.CurrentDomain.GetAssemblies().SelectMany(assembly => assembly.GetTypes(), (assembly, type) => new { assembly, type })
-				.Where(e => e.type.Name == className)
+				.Where(e => e.type.Name == className && typeof(IApplicationControlBase).IsAssignableFrom(e.type))
 				.Select(e => e.type).FirstOrDefault();
 
 			if (foundType == null)

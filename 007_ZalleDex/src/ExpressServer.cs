@@ -985,7 +985,8 @@ namespace ZalleDex
 					break;
 			}
 
-			gateway.IsDirty = false;
+			// settings saved while their page was asked for go down once it is read
+			gateway.IsDirty = gateway.IsDirty && gateway.RequestConfigPage;
 			gateway.RequestConfigPage = false;
 			gateway.Save();
 			DesktopInstance.UpdateGatewayFromDatabase(gateway.GatewayID);

@@ -126,6 +126,9 @@ namespace ZalleDex
                     Gateway.GatewayIP = "0.0.0.0";
 
                 Gateway.IsDirty = true;
+                // The server address is known only once the gateway's configuration page was read: read it before the settings go down.
+                if (string.IsNullOrEmpty(Gateway.ServerHostAddress))
+                    Gateway.RequestConfigPage = true;
                 Gateway.Save();
                 DesktopInstance.UpdateGatewayFromDatabase(Gateway.GatewayID);
 

@@ -76,15 +76,14 @@ namespace ZalleDex
         /// <summary>
         /// Searches the types of every loaded assembly by simple name, ignoring namespace, and
         /// takes the first match. Activator.CreateInstance needs a public parameterless
-        /// constructor. The "as" cast gives null when the type does not implement
-        /// IApplicationControlBase.
+        /// constructor. Only a type that implements IApplicationControlBase is taken.
         /// </summary>
         public IApplicationControlBase setNotification(string className)
         {
 
             Type uxType = (from assembly in AppDomain.CurrentDomain.GetAssemblies()
                            from type in assembly.GetTypes()
-                           where type.Name == className
+                           where type.Name == className && typeof(IApplicationControlBase).IsAssignableFrom(type)
                            select type).FirstOrDefault();
 
             // An unmatched name falls back to SimpleNotification, so every class still gets an

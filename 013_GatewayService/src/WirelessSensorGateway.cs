@@ -251,10 +251,10 @@ namespace GatewayService
                         byte[] payload;
                         if (firstPacket)
                         {
-                            payload = new byte[4];
-                              Array.Copy(BitConverter.GetBytes(Convert.ToInt16(DeviceCount)), 0, payload, 0, 2);
-                              payload[2] = (byte)NetworkID;
-                              payload[3] = (byte)Channel;
+                            payload = new byte[3];
+                              payload[0] = (byte)DeviceCount;
+                              payload[1] = (byte)NetworkID;
+                              payload[2] = (byte)Channel;
                           }
                         else
                             payload = new byte[0];

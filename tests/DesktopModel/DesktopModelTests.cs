@@ -128,6 +128,21 @@ namespace Tests.DesktopModel
         }
 
         [Fact]
+        public void OnOffAlertIsMetByTheReadingItNames()
+        {
+            OnNewDatabase(() =>
+            {
+                AddSensor(103, "Door", 3, 1);
+                // as Notification3: the chosen item's text is the compare value
+                BelvadorApplicationBase compareValue = BelvadorApplicationBase.LoadBelvadorApplication("1", "True", 3, 103);
+                BelvadorApplicationBase on = BelvadorApplicationBase.LoadBelvadorApplication("1", StoreReading(103, 3, new byte[] { 0, 1 }, DateTime.UtcNow).Data, 3, 103);
+                BelvadorApplicationBase off = BelvadorApplicationBase.LoadBelvadorApplication("1", StoreReading(103, 3, new byte[] { 0, 0 }, DateTime.UtcNow).Data, 3, 103);
+                Assert.True(on.BelvadorApplicationCompare(on, eCompareType.Equal, compareValue));
+                Assert.False(off.BelvadorApplicationCompare(off, eCompareType.Equal, compareValue));
+            });
+        }
+
+        [Fact]
         public void SettingNotStoredComesFromAppConfigAndStoredOneWins()
         {
             OnNewDatabase(() =>
@@ -215,6 +230,21 @@ namespace Tests.DesktopModel
                 DataProcessing.ActionControlComplete(Sensor.Load(301), 2, true, new byte[0]);
                 Assert.Empty(BelvadorApplicationBase.ActionControlCommand(Sensor.Load(301), "2"));
                 Assert.False(Sensor.Load(301).PendingActionControlCommand);
+            });
+        }
+
+        [Fact]
+        public void CompassCalibrationSendsTheChosenDirection()
+        {
+            OnNewDatabase(() =>
+            {
+                AddSensor(401, "Compass", 28, 1);
+                // as Calibrate28's North button
+                BelvadorApplicationBase.CalibrateSensor(new System.Collections.Specialized.NameValueCollection() { { "ACC", "4" } }, Sensor.Load(401));
+                Assert.Equal(new byte[] { MSAPI.CMD_APPCMD_REQUEST, 0x91, 0x01, 0, 0, 1, 1, 4 }, BelvadorApplicationBase.ActionControlCommand(Sensor.Load(401), "2").Single());
+                // East
+                BelvadorApplicationBase.CalibrateSensor(new System.Collections.Specialized.NameValueCollection() { { "ACC", "3" } }, Sensor.Load(401));
+                Assert.Equal(3, BelvadorApplicationBase.ActionControlCommand(Sensor.Load(401), "2").Single()[7]);
             });
         }
 

@@ -96,7 +96,8 @@ namespace Tests.GatewayService
         {
             Assert.True(RunningGateway.WaitFor(() => RunningGateway.Sensors.All(s => _Gateway.RadioFrames(0x22, s).Any())));
             Assert.Equal(RunningGateway.Sensors.Select(s => (long)s), Service.SensorIDList);
-            Assert.Contains(_Gateway.Server.Requests, r => r.Command == 2 && r.GatewayID == RunningGateway.GatewayId);
+            // its first request carries the device count, network id and the radio's channel (15), a byte each
+            Assert.Contains(_Gateway.Server.Requests, r => r.Command == 2 && r.GatewayID == RunningGateway.GatewayId && r.Payload.Length == 3 && r.Payload[2] == 15);
         }
 
         [Fact]

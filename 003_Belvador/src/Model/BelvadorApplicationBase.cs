@@ -89,7 +89,7 @@ namespace Belvador
             app.ApplicationID = applicationID;
             app.SensorID = sensorID;
             app.Values = (data ?? string.Empty).Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries)
-                .Select(v => { double d; return double.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? d : v.ToDouble(); })
+                .Select(v => { double d; bool on; return double.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? d : bool.TryParse(v, out on) ? (on ? 1 : 0) : v.ToDouble(); })
                 .ToArray();
             return app;
         }
@@ -149,7 +149,7 @@ namespace Belvador
         /// <summary>
         /// Application commands (0x74) waiting for the sensor: one per undelivered control alert sent to it
         /// ([cmd, u32 sensor, 2, relay1, relay2, u16 relay1 minutes, u16 relay2 minutes]), else a calibrate command
-        /// ([cmd, u32 sensor, 1]) when a calibration is pending.
+        /// ([cmd, u32 sensor, 1], with the chosen calibration code as one data byte) when a calibration is pending.
         /// </summary>
         public static List<byte[]> ActionControlCommand(Sensor sensor, string version)
         {
@@ -165,7 +165,13 @@ namespace Belvador
                 commands.Add(cmd);
             }
             if (commands.Count == 0 && sensor.PendingActionControlCommand)
-                commands.Add(AppCommand(sensor.SensorID, 1, 0));
+            {
+                // the calibration code a screen chose (ACC: the compass's north or east) goes out with the command
+                string code = SensorAttribute.Get(sensor.SensorID, "ACC", string.Empty);
+                byte[] cmd = AppCommand(sensor.SensorID, 1, code.Length > 0 ? 1 : 0);
+                if (code.Length > 0) cmd[7] = (byte)code.ToInt().Clamp();
+                commands.Add(cmd);
+            }
             return commands;
         }
 

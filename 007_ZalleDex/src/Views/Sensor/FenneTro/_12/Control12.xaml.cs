@@ -147,7 +147,6 @@ namespace ZalleDex.Views.Sensor.FenneTro._12
                 Sensor.PendingActionControlCommand = true;
                 Sensor.Save();
 
-                CSNet.SetGatewaysUrgentTrafficFlag(Sensor.CSNetID);
                 ableToSendOutControlMessage = true;
             }
             catch (Exception ex)

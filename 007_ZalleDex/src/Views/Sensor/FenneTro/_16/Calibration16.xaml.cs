@@ -14,7 +14,7 @@ using EllaTix;
 namespace ZalleDex.Views.Sensor.FenneTro._16
 {
 
-    public partial class Calibration16 : UserControl, ISensor, IDesktopInstance
+    public partial class Calibrate16 : UserControl, ISensor, IDesktopInstance
     {
         
         public Desktop DesktopInstance { get; set; }
@@ -22,7 +22,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._16
      
 
         
-        public Calibration16()
+        public Calibrate16()
         {
             InitializeComponent();
         }

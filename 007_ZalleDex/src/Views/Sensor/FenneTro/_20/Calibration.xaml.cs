@@ -9,7 +9,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._20
 	/// <summary>
 	/// Interaction logic for calibration20.xaml
 	/// </summary>
-	public partial class Calibration20 : UserControl, ISensor, IDesktopInstance
+	public partial class Calibrate20 : UserControl, ISensor, IDesktopInstance
 	{
 		#region Fields
 
@@ -20,7 +20,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._20
 
 		#region Constructors
 
-		public Calibration20()
+		public Calibrate20()
 		{
 			this.InitializeComponent();
 		}

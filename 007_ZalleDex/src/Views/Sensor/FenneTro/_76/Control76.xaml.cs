@@ -206,7 +206,6 @@ namespace ZalleDex.Views.Sensor.FenneTro._76
                 Sensor.PendingActionControlCommand = true;
                 Sensor.Save();
 
-                CSNet.SetGatewaysUrgentTrafficFlag(Sensor.CSNetID);
 
                 bMessageQueued = true;
             }

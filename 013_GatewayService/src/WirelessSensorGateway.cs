@@ -563,7 +563,6 @@ namespace GatewayService
             int Index = 0;
             foreach (StoredMessage storedMessage in messages)
             {
-                LastStoredMessageID = storedMessage.StoredMessageID;
                 var msapi = new MSAPI(storedMessage.Message);
                 if (MessageCount > 0 &&
                     (Index + msapi.Length /*sync and length */ + 3 /*COMMAND DATE*/ + 4 > 1542))
@@ -575,6 +574,7 @@ namespace GatewayService
                 Array.Copy(BitConverter.GetBytes(DateToSeconds(storedMessage.MessageDate)), 0, upMessages, Index, 4);
                 Array.Copy(msapi.frame, 0, upMessages, Index + 4, msapi.Length + 3);
                 Index += (msapi.Length + 3) + 4;
+                LastStoredMessageID = storedMessage.StoredMessageID;
 
                 MessageCount = MessageCount + 1;
             }

@@ -4,6 +4,8 @@
 //   response (18 bytes LE): u32 GatewayID, u32 NetworkID, u8 version, u8 sequence, u32 seconds since 2010, u8 command, u8 more, u16 count, payload
 // It acks the version (startup) and heartbeat messages, answers the sensor list request with the sensor ids it was started with,
 // prints each data message it receives (sensor id, date, data), and hands down the messages queued for the gateway.
+// A server command queued for the gateway (a configuration page, reform network, send your configuration) answers its next
+// heartbeat; the gateway's reply to it is printed (a configuration page as hex).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,7 +18,7 @@ namespace ServerStandIn
     public class GatewayServer
     {
         // commands (013's eTCPCommand)
-        public const byte Ack = 0, Down_Messages = 1, SensorID_List = 2, Startup_Information = 11;
+        public const byte Ack = 0, Down_Messages = 1, SensorID_List = 2, Gateway_Config = 3, Reform_Network = 4, Send_Gateway_Configuration = 8, Startup_Information = 11;
         const int SensorsPerPage = 200;
 
         TcpListener _Listener;
@@ -24,6 +26,7 @@ namespace ServerStandIn
         readonly object _Lock = new object();
         readonly List<uint> _Sensors = new List<uint>();
         readonly Queue<byte[]> _DownMessages = new Queue<byte[]>();
+        readonly Queue<KeyValuePair<byte, byte[]>> _Commands = new Queue<KeyValuePair<byte, byte[]>>();
         readonly List<Request> _Requests = new List<Request>();
         readonly List<DataMessage> _DataMessages = new List<DataMessage>();
 
@@ -76,6 +79,13 @@ namespace ServerStandIn
             frame[frame.Length - 1] = crc;
             lock (_Lock)
                 _DownMessages.Enqueue(frame);
+        }
+
+        /// <summary>Queues a server command for the gateway's next heartbeat: Gateway_Config with the configuration page, Reform_Network or Send_Gateway_Configuration.</summary>
+        public void QueueCommand(byte command, byte[] payload)
+        {
+            lock (_Lock)
+                _Commands.Enqueue(new KeyValuePair<byte, byte[]>(command, payload ?? new byte[0]));
         }
 
         void AcceptLoop()
@@ -147,7 +157,7 @@ namespace ServerStandIn
             {
                 case Ack:
                     ReadMessages(request);
-                    return request.More ? Response(packet, Ack, false, 0, new byte[0]) : DownMessages(packet);
+                    return request.More ? Response(packet, Ack, false, 0, new byte[0]) : Command(packet) ?? DownMessages(packet);
                 case Down_Messages:
                     return DownMessages(packet);
                 case SensorID_List:
@@ -159,6 +169,11 @@ namespace ServerStandIn
                         WriteLog("Gateway {0}: version {1}", request.GatewayID, GatewayVersion);
                     }
                     return Response(packet, Startup_Information, false, 0, new byte[0]);
+                case Gateway_Config:
+                case Reform_Network:
+                case Send_Gateway_Configuration:
+                    WriteLog("Gateway {0} answers command {1}: {2}", request.GatewayID, request.Command, BitConverter.ToString(request.Payload).Replace("-", ""));
+                    return Response(packet, Ack, false, 0, new byte[0]);
                 default:
                     return Response(packet, Ack, false, 0, new byte[0]);
             }
@@ -188,6 +203,19 @@ namespace ServerStandIn
                 }
                 index += 4 + frameLength;
             }
+        }
+
+        byte[] Command(byte[] packet)
+        {
+            KeyValuePair<byte, byte[]> command;
+            lock (_Lock)
+            {
+                if (_Commands.Count == 0)
+                    return null;
+                command = _Commands.Dequeue();
+            }
+            WriteLog("Command {0} sent, {1} bytes", command.Key, command.Value.Length);
+            return Response(packet, command.Key, false, 0, command.Value);
         }
 
         byte[] DownMessages(byte[] packet)

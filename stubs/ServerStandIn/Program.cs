@@ -1,7 +1,8 @@
 // Stand-in for the desktop program's gateway server (ExpressServer): console host of GatewayServer.
 // Usage: ServerStandIn.exe <port> [sensorId ...]
 // Standard input: "down <hex>" queues a message for the gateway (command and data of an MSAPI frame, e.g. 74 + sensor id LE + command),
-// "quit" ends.
+// "config <hex>" queues a configuration page for the gateway (as "sendconfig" prints it back), "reform" a reform network,
+// "sendconfig" asks the gateway for its configuration page; each goes with the next heartbeat. "quit" ends.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -30,15 +31,22 @@ namespace ServerStandIn
                 {
                     if (parts[0] == "quit")
                         break;
-                    if (parts[0] == "down" && parts.Length > 1 && parts[1].Length % 2 == 0)
-                    {
-                        byte[] cmdNdata = Enumerable.Range(0, parts[1].Length / 2)
-                            .Select(i => byte.Parse(parts[1].Substring(i * 2, 2), NumberStyles.HexNumber)).ToArray();
-                        server.QueueDownMessage(cmdNdata);
-                        Console.WriteLine("Queued for the next heartbeat");
-                    }
+                    byte[] data = parts.Length > 1 && parts[1].Length % 2 == 0 ? Enumerable.Range(0, parts[1].Length / 2)
+                        .Select(i => byte.Parse(parts[1].Substring(i * 2, 2), NumberStyles.HexNumber)).ToArray() : null;
+                    if (parts[0] == "down" && data != null)
+                        server.QueueDownMessage(data);
+                    else if (parts[0] == "config" && data != null)
+                        server.QueueCommand(GatewayServer.Gateway_Config, data);
+                    else if (parts[0] == "reform")
+                        server.QueueCommand(GatewayServer.Reform_Network, null);
+                    else if (parts[0] == "sendconfig")
+                        server.QueueCommand(GatewayServer.Send_Gateway_Configuration, null);
                     else
-                        Console.WriteLine("Commands: down <hex> | quit");
+                    {
+                        Console.WriteLine("Commands: down <hex> | config <hex> | reform | sendconfig | quit");
+                        continue;
+                    }
+                    Console.WriteLine("Queued for the next heartbeat");
                 }
                 catch (Exception ex)
                 {

@@ -176,6 +176,15 @@ namespace Tests.GatewayService
             }
         }
 
+        [Fact]
+        public void SendsMoreStoredMessagesThanOnePacketHoldsAllToTheServer()
+        {
+            // about 26 fit in one packet; sent within one heartbeat (3 s), most of them wait for the same heartbeat
+            for (int i = 0; i < 120; i++)
+                Assert.True(_Gateway.Radio.SendData(5001, Enumerable.Repeat((byte)i, 40).ToArray()));
+            Assert.True(RunningGateway.WaitFor(() => Enumerable.Range(0, 120).All(i => _Gateway.Server.DataMessages.Any(m => m.SensorID == 5001 && m.Data.Length == 40 && m.Data[0] == i)), 20000));
+        }
+
         // Reads the service's answers on the status port; other messages it pushes meanwhile (joins, data) are skipped.
         private class StatusReader
         {

@@ -28,14 +28,14 @@ namespace WirelessSensorGatewayStatus
             this.Left = _StatusWindow.Left;
         }
 
-        // This event is called when the save button is clicked: the service takes the minutes as a UInt16.
+        // This event is called when the save button is clicked: the service takes the minutes as a UInt16, from 1 to 720.
         private void btnSaveHeartbeat_Click(object sender, EventArgs e)
         {
             ushort minutes;
 
-            if (!ushort.TryParse(txtHeartbeat.Text, out minutes))
+            if (!ushort.TryParse(txtHeartbeat.Text, out minutes) || minutes < 1 || minutes > 720)
             {
-                MessageBox.Show("Heartbeat must be a number of minutes!");
+                MessageBox.Show("Heartbeat must be a number of minutes from 1 to 720!");
                 return;
             }
 

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Data;
 using System.Drawing;
+using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 
@@ -60,9 +61,9 @@ namespace WIFI_ConsoleTool
         {
             _ConfigurationPage = configurationPage;
             InitializeComponent();
-            cb_SecurityType.DataSource = Enum.GetValues(typeof(Belvador.eWIFI_SecurityMode));
-            cb_SecurityType2.DataSource = Enum.GetValues(typeof(Belvador.eWIFI_SecurityMode));
-            cb_SecurityType3.DataSource = Enum.GetValues(typeof(Belvador.eWIFI_SecurityMode));
+            cb_SecurityType.DataSource = Enum.GetValues(typeof(Belvador.eWIFI_SecurityMode)).Cast<Belvador.eWIFI_SecurityMode>().Distinct().ToArray();
+            cb_SecurityType2.DataSource = Enum.GetValues(typeof(Belvador.eWIFI_SecurityMode)).Cast<Belvador.eWIFI_SecurityMode>().Distinct().ToArray();
+            cb_SecurityType3.DataSource = Enum.GetValues(typeof(Belvador.eWIFI_SecurityMode)).Cast<Belvador.eWIFI_SecurityMode>().Distinct().ToArray();
         }
         #endregion
 

@@ -47,7 +47,9 @@ namespace WindowsFirewallStandIn
     {
         public string Name { get; set; }
         public NET_FW_IP_PROTOCOL_ Protocol { get; set; } = NET_FW_IP_PROTOCOL_.NET_FW_IP_PROTOCOL_TCP;
-        public int Port { get; set; }
+        int _Port;
+        // as the firewall: a port outside 1-65535 is an invalid argument
+        public int Port { get { return _Port; } set { if (value < 1 || value > 65535) throw new ArgumentException("The parameter is incorrect.", "Port"); _Port = value; } }
         public NET_FW_SCOPE_ Scope { get; set; }
         public bool Enabled { get; set; } = true;
     }

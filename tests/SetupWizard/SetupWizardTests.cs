@@ -36,6 +36,8 @@ namespace Tests.SetupWizard
                 Assert.Equal(Color.Red, wizard.Control<Label>("lblIIS").ForeColor);
                 Assert.True(wizard.Control<Panel>("pnlPreReq").Visible);
                 Assert.False(wizard.Control<Button>("btnGetStarted").Enabled);
+                // nor can a page be opened by its tab header
+                wizard.Do(() => Assert.True(wizard.Control<TabControl>("DBConnectionTab").GetTabRect(1).Width <= 0));
             }
         }
 
@@ -52,13 +54,13 @@ namespace Tests.SetupWizard
                     wizard.SetText("txtActKey", "ABCD-1234");
                     wizard.Click("tbActKey", "button2");
                     Assert.True(wizard.WaitFor(() => wizard.Text("lblActText").StartsWith("Incorrect activation key")), wizard.Text("lblActText"));
-                    Assert.False(wizard.Control<Button>("btnAfterKey").Enabled);
+                    Assert.True(wizard.Control<Button>("button2").Visible);   // an accepted key hides it
 
                     // A manual key made for another machine gives no program level and writes no key file.
                     string key = Convert.ToBase64String(Encoding.UTF8.GetBytes("EnterpriseBasic|ANOTHER-MACHINE"));
                     string keycode;
                     Assert.Equal(pribeDor.eProgramLevel.NKR, wizard.Form.ProgramLevel(key, out keycode));
-                    Assert.Empty(Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.ky"));
+                    Assert.Empty(Directory.GetFiles(wizard.Folder, "*.ky", SearchOption.AllDirectories));
                 }
             }
             finally
@@ -97,14 +99,11 @@ namespace Tests.SetupWizard
         }
 
         /// <summary>
-        /// SQL Server is MariaDB here (stubs/SqlServerOnMariaDb), reached as user enterprise/enterprise on 127.0.0.1.
-        /// Skipped when no MariaDB server listens on 127.0.0.1:3306.
+        /// SQL Server is MariaDB here (stubs/SqlServerOnMariaDb), reached as user enterprise/enterprise on 127.0.0.1 (.ci/run starts it).
         /// </summary>
         [Fact]
         public void DatabaseIsCreatedAndMailAndGatewaySettingsAreSavedInIt()
         {
-            if (!Listening(3306))
-                return;
             DbCommand client = null;
             Database.UsingProvider("SqlServer", () => client = Database.GetDBCommand(string.Empty));
             Assert.True(client is SqlServerOnMariaDb.MariaDbCommand, "EllaTix's SqlServer provider must take the client registered as \"EllaTix.SqlServer\" (the test's App.config)");
@@ -219,6 +218,11 @@ namespace Tests.SetupWizard
             {
                 using (WizardRunner wizard = new WizardRunner())
                 {
+                    // an empty port is refused, as the firewall refuses it
+                    wizard.Click("tbFirewallRules", "BtnFirewallFinish");
+                    Assert.True(wizard.WaitFor(() => wizard.Dialogs.Contains("The parameter is incorrect." + Environment.NewLine + "Parameter name: Port")), string.Join("|", wizard.Dialogs));
+                    Assert.False(wizard.Control<Button>("btnTestGatewayService").Enabled);
+
                     wizard.SetText("txtInboundPort", port.ToString());
                     wizard.Click("tbFirewallRules", "BtnFirewallFinish");
                     Assert.True(wizard.WaitFor(() => !wizard.Control<Label>("LoadingGif5").Visible));
@@ -240,19 +244,6 @@ namespace Tests.SetupWizard
             finally
             {
                 gatewayServer.Stop();
-            }
-        }
-
-        static bool Listening(int port)
-        {
-            try
-            {
-                using (TcpClient c = new TcpClient())
-                    return c.ConnectAsync(IPAddress.Loopback, port).Wait(1000) && c.Connected;
-            }
-            catch (Exception)
-            {
-                return false;
             }
         }
 

@@ -96,6 +96,7 @@ namespace Tests.WifiConsole
             {
                 Assert.Equal("SensorNet", Ctl<TextBox>(cfg, "txt_SSID").Text);
                 Assert.Equal(eWIFI_SecurityMode.Open, Ctl<ComboBox>(cfg, "cb_SecurityType").SelectedItem);
+                Assert.Equal(3, Ctl<ComboBox>(cfg, "cb_SecurityType").Items.Count);   // each mode once
                 Assert.True(Ctl<CheckBox>(cfg, "cb_UseDHCP").Checked);
                 Assert.Equal("127.0.0.1", Ctl<TextBox>(cfg, "txt_ServerAddress").Text);
                 Assert.Equal("3000", Ctl<TextBox>(cfg, "txt_ServerPort").Text);

@@ -1020,6 +1020,7 @@ namespace GatewayService
         public void ForceNewNetwork()
         {
             USB.SetStatus(USB_State.Forming_Network);
+            SensorIDList.Clear();
             SendFormatedMessageToUSB(USBCommands.SetUSBIdleCommand());
             Log("Network Forming... (This will take around 30 seconds)", EventLogEntryType.Warning, GatewayServiceEvent.USB_Event);
             uint channelMask = 0xFFFFFFFF;

@@ -173,6 +173,8 @@ namespace Tests.GatewayService
                 status.Ack(new byte[] { (byte)eRequestType.ReformNetwork });
                 Assert.True(RunningGateway.WaitFor(() => _Gateway.Radio.ReceivedFrames.Any(f => f[3] == 0x20), 3000));
                 Assert.True(RunningGateway.WaitFor(() => Service.Status == "Active"));
+                // the new network holds every sensor again
+                Assert.True(RunningGateway.WaitFor(() => RunningGateway.Sensors.All(s => _Gateway.Radio.RegisteredSensors.Contains(s))));
             }
         }
 

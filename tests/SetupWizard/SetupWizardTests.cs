@@ -221,7 +221,8 @@ namespace Tests.SetupWizard
                     // an empty port is refused, as the firewall refuses it
                     wizard.Click("tbFirewallRules", "BtnFirewallFinish");
                     Assert.True(wizard.WaitFor(() => wizard.Dialogs.Contains("The parameter is incorrect." + Environment.NewLine + "Parameter name: Port")), string.Join("|", wizard.Dialogs));
-                    Assert.False(wizard.Control<Button>("btnTestGatewayService").Enabled);
+                    // once the dialog is closed the handler ends with the gateway test still closed
+                    Assert.True(wizard.WaitFor(() => !wizard.Control<Label>("LoadingGif5").Visible && !wizard.Control<Button>("btnTestGatewayService").Enabled));
 
                     wizard.SetText("txtInboundPort", port.ToString());
                     wizard.Click("tbFirewallRules", "BtnFirewallFinish");

@@ -793,6 +793,8 @@ namespace ZalleDex
 		private byte[] SaveGatewayConfiguration(Belvador.Gateway gateway, byte[] header, byte[] configurationPage, int commVersion)
 		{
 			int index = 16;
+			// settings saved while their page was asked for: only the server address comes from the page, the rest goes down as entered
+			Belvador.Gateway entered = gateway.IsDirty && gateway.RequestConfigPage ? Belvador.Gateway.Load(gateway.GatewayID) : null;
 
 			switch (gateway.GatewayTypeID)
 			{
@@ -985,8 +987,13 @@ namespace ZalleDex
 					break;
 			}
 
-			// settings saved while their page was asked for go down once it is read
-			gateway.IsDirty = gateway.IsDirty && gateway.RequestConfigPage;
+			if (entered != null)
+			{
+				entered.ServerHostAddress = gateway.ServerHostAddress;
+				entered.ServerHostAddress2 = gateway.ServerHostAddress2;
+				gateway = entered;
+			}
+			gateway.IsDirty = entered != null;
 			gateway.RequestConfigPage = false;
 			gateway.Save();
 			DesktopInstance.UpdateGatewayFromDatabase(gateway.GatewayID);
@@ -1998,6 +2005,7 @@ namespace ZalleDex
 		private void HandleActionControlAck(object sender, Belvador.ActionCtrlEventArgs e)
 		{
 			Belvador.DataProcessing.ActionControlComplete(Belvador.Sensor.Load(e.SID), e.ActionCommand, e.isSuccess, e.Data);
+			DesktopInstance.UpdateSensorFromDatabase(e.SID);
 		}
 
 		private void HandleParentMessage(object sender, Belvador.ParentMessageEventArgs e)

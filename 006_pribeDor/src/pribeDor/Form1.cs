@@ -710,6 +710,7 @@ namespace pribeDor
                             lblOrgName.Text = orgName;
                             lblTier.Text = tier;
                             btnAfterKey.Visible = true;
+                            btnAfterKey.Enabled = true;
                             button2.Visible = false;
                         }));
                     }

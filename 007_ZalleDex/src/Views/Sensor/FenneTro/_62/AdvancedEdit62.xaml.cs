@@ -13,7 +13,7 @@ using EllaTix;
 
 namespace ZalleDex.Views.Sensor.FenneTro._62
 {
-	public partial class AdvancedEdit62 : UserControl, IDesktopInstance
+	public partial class AdvancedEdit62 : UserControl, ISensor, IDesktopInstance
     { 
         #region Constructor
         public AdvancedEdit62()
@@ -30,8 +30,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._62
         public Desktop DesktopInstance { get; set; }
 
 		/// <summary>
-		/// Backed by DataContext; returns null if DataContext is not a sensor, which makes
-		/// Page_Load throw on SensorID.
+		/// Backed by DataContext; set through ISensor by the screen that opens this one.
 		/// </summary>
 		public Belvador.Sensor Sensor
 		{

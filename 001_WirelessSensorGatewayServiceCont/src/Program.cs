@@ -32,6 +32,13 @@ namespace WirelessSensorGatewayServiceController
                         serviceName = arg;
                 }
 
+                if (string.IsNullOrEmpty(serviceName))
+                {
+                    WriteErrorToLog("Unable to control service!  No service name was given.");
+                    Console.WriteLine("Unable to control service!  No service name was given.");
+                    return;
+                }
+
                 ServiceController service = new ServiceController(serviceName);
                 if (isStartService == true)
                 {

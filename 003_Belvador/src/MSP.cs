@@ -217,7 +217,7 @@ namespace Belvador
             if (msp[MNPIdx] != MSP_ReturnCRC()) return string.Empty;
             string text = StartNaming(false); //Start the message string with the sender... and that its an RX
             int RSSI = Convert.ToInt32(msp[2]);
-            if (RSSI > 0x80) RSSI -= 0x100;
+            if (RSSI >= 0x80) RSSI -= 0x100;
 
             switch (msp[MNPIdx + 8])
             {
@@ -363,7 +363,7 @@ namespace Belvador
                     long sid = BitConverter.ToUInt32(msp, MNPIdx + 2);
                     int actualBattVolts = Convert.ToInt32(msp[MNPIdx + 11]);
                     int effectiveVoltage = Convert.ToInt32(msp[MNPIdx + 12]);
-                    if (effectiveVoltage > 128) effectiveVoltage -= 256;
+                    if (effectiveVoltage >= 128) effectiveVoltage -= 256;
                     int state = Convert.ToInt32(msp[MNPIdx + 14]);
                     DateTime messageDate = DateTime.UtcNow; //The APN has no date, and so doesnt, and shouldnt track reading messages, this will be fixed at the server.
                     int dataLength = System.Convert.ToInt32(msp[1]) - 17; //The Data is the message length -17, which is 8 (mnp header) + 8 (sdm header) + 1 (checksum)

@@ -59,7 +59,10 @@ namespace AutomatedTasks
                                                 loadNots.RecordNotification(cache, statusMessage, loadNots.LastSent, null, null, null, false, Int64.MinValue, Int64.MinValue);
                                             }
                                         }
-                                        catch { }
+                                        catch (Exception ex)
+                                        {
+                                            ex.Log("AutomatedNotifications.Run() RecordNotification NotificationID: " + loadNots.NotificationID);
+                                        }
                                     }
                                     else
                                     {

@@ -27,8 +27,9 @@ namespace AutomatedTasks
                 ************************ */
                 DataTableStatistics.InsertData();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ex.Log("DataStatisticalInvariance.Run ");
             }
         }
     }

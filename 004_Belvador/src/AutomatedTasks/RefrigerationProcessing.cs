@@ -31,7 +31,7 @@ namespace AutomatedTasks
             {
                 try
                 {
-                    DateTime localAccountTime = Belvador.TimeZone.GetLocalTimeById(DateTime.UtcNow.Date, equipProfile.Account.TimeZoneID);
+                    DateTime localAccountTime = Belvador.TimeZone.GetLocalTimeById(DateTime.UtcNow, equipProfile.Account.TimeZoneID).Date;
 
                     DateTime startTime = DateTime.UtcNow;
 

@@ -29,8 +29,18 @@ namespace AutomatedTasks
 
                 foreach (Belvador.Sensor sensor in riceTiltSensors)
                 {
-                    Belvador.Account sensorAccount = Belvador.Account.Load(sensor.AccountID);
-                    DateTime localAccountTime = Belvador.TimeZone.GetLocalTimeById(DateTime.UtcNow, sensorAccount.TimeZoneID);
+                    Belvador.Account sensorAccount;
+                    DateTime localAccountTime;
+                    try
+                    {
+                        sensorAccount = Belvador.Account.Load(sensor.AccountID);
+                        localAccountTime = Belvador.TimeZone.GetLocalTimeById(DateTime.UtcNow, sensorAccount.TimeZoneID);
+                    }
+                    catch (Exception lookup)
+                    {
+                        lookup.Log("RiceLatchProcessing.Run SensorID: " + sensor.SensorID + " ");
+                        continue;
+                    }
 
                     if (localAccountTime.Hour == 2 /* run at 2am local time */
                         || ConfigData.AppSettings("RiceLatchDemo").ToBool()) //Or this is demo and run it now

@@ -47,6 +47,7 @@ namespace Belvador.AutomatedTasks
                         if (!theme.SendMaintenanceNotification)
                         {
                             // skipping for this theme
+                            new MaintenanceWindowCustomer { MaintenanceWindowID = CurrentWindow.MaintenanceWindowID, CustomerID = cust.CustomerID }.Save();
                             continue;
                         }
                         try

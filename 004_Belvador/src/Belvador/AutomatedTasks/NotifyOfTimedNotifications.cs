@@ -44,7 +44,10 @@ namespace Belvador.AutomatedTasks
 
                             notification.RecordNotification(packets, readingString, accountTime, packets.LoadSensor(notification.SelectedSensorID), null, null, false, notification.SensorNotificationID, long.MinValue);
                         }
-                        catch {}
+                        catch (Exception e)
+                        {
+                            e.Log("NotifyOfTimedNotifications.Run() RecordNotification failed NotificationByTimeID:" + notification.NotificationByTimeID);
+                        }
                     }
                 }
 

@@ -423,7 +423,7 @@ namespace Belvador.AutomatedTasks
 				streamWriter.Write(cSVString);
 				streamWriter.Flush();
 				ms.Position = 0;
-				AzureTempFile.UploadFile(ms.GetBuffer(), name, strLocation);
+				AzureTempFile.UploadFile(ms.ToArray(), name, strLocation);
 				return reportToStorage;
 			}
 		}
@@ -456,6 +456,8 @@ namespace Belvador.AutomatedTasks
 						}
 					}
 				}
+				if (list == null)
+					throw new Exception("ReportBuilder returned no files");
 				return list;
 
 			}
@@ -494,7 +496,7 @@ namespace Belvador.AutomatedTasks
 			if (System.IO.File.Exists(path))
 				return System.Reflection.Assembly.Load(System.IO.File.ReadAllBytes(path));
 
-			throw new Exception();
+			return null;
 		}
 	}
 }

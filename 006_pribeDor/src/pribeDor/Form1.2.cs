@@ -194,7 +194,8 @@ namespace pribeDor
                     setup.Save();
 
                     setup = EnterpriseSetup.Find("SMTPUseSSL");
-                    setup.Value = "1";
+                    setup.Value = cmbxUseSSL.SelectedItem == null || cmbxUseSSL.SelectedItem.ToString().ToBool() ? "1" : "0";
+                    setup.Save();
 
                     setup = EnterpriseSetup.Find("AddedSMTP");
                     setup.Value = "true";
@@ -243,7 +244,9 @@ namespace pribeDor
                         sc.WaitForStatus(ServiceControllerStatus.Stopped, timeout);
                     }
 
-                    CreateService.UnInstall("Enterprise Wireless Gateway Server", "UnInstallService.bat", Directorys + "\\ConfigData\\Batch\\");
+                    sc.Dispose();
+
+                    CreateService.UnInstall("Wireless Gateway Server", "UnInstallService.bat", Directorys + "\\ConfigData\\Batch\\");
 
                     Log("Successfully uninstalled gateway service (Wireless Gateway Server)" + Extensions.ToStringSafe(DateTime.UtcNow));
                 }
@@ -260,6 +263,8 @@ namespace pribeDor
                         TimeSpan timeout = new TimeSpan(0, 0, 45);
                         sc.WaitForStatus(ServiceControllerStatus.Stopped, timeout);
                     }
+
+                    sc.Dispose();
 
                     CreateService.UnInstall("Enterprise Wireless Gateway Server", "UnInstallService.bat", Directorys + "\\ConfigData\\Batch\\");
 

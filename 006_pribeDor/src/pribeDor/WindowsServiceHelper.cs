@@ -12,20 +12,22 @@ namespace pribeDor
         }
 		public static void WindowsServiceStart(string serviceName)
 		{
-			ServiceController windowsServiceController = new ServiceController(serviceName);
-
-			if (!IsWindowsServiceRunning(windowsServiceController))
-				windowsServiceController.Start();
+			using (ServiceController windowsServiceController = new ServiceController(serviceName))
+			{
+				if (!IsWindowsServiceRunning(windowsServiceController))
+					windowsServiceController.Start();
+			}
 		}
         #endregion
 
         #region Stop Wireless Gateway Server
 		public static void WindowsServiceStop(string serviceName)
 		{
-			ServiceController windowsServiceController = new ServiceController(serviceName);
-
-			if (IsWindowsServiceRunning(windowsServiceController))
-				windowsServiceController.Stop();
+			using (ServiceController windowsServiceController = new ServiceController(serviceName))
+			{
+				if (IsWindowsServiceRunning(windowsServiceController))
+					windowsServiceController.Stop();
+			}
 		}
         #endregion
 
@@ -36,8 +38,8 @@ namespace pribeDor
 		}
 		public static bool IsWindowsServiceRunning(string serviceName)
 		{
-			ServiceController windowsServiceController = new ServiceController(serviceName);
-			return IsWindowsServiceRunning(windowsServiceController);
+			using (ServiceController windowsServiceController = new ServiceController(serviceName))
+				return IsWindowsServiceRunning(windowsServiceController);
 		}
 		private static bool IsWindowsServiceRunning(ServiceController windowsServiceController)
 		{

@@ -224,9 +224,9 @@ namespace ZalleDex
                 if (reportInterval == double.MinValue) throw new Exception("Report Interval needs to be numeric");
                 if (activeInterval == double.MinValue) throw new Exception("Active Interval needs to be numeric");
 
-                // Both sides are truncated to long before comparing, so a minimum of 20.9 against
-                // a maximum of 20.1 compares as 20 against 20 and passes.
-                if (uxMinMaxThresholdGrid.uxMinThreshold.Text.ToDouble().ToLong() > uxMinMaxThresholdGrid.uxMaxThreshold.Text.ToDouble().ToLong() || uxMinMaxThresholdGrid.uxMaxThreshold.Text.ToDouble().ToLong() < uxMinMaxThresholdGrid.uxMinThreshold.Text.ToDouble().ToLong())
+                // Both sides are compared as entered, so a minimum of 20.9 against a maximum of
+                // 20.1 is refused.
+                if (uxMinMaxThresholdGrid.uxMinThreshold.Text.ToDouble() > uxMinMaxThresholdGrid.uxMaxThreshold.Text.ToDouble() || uxMinMaxThresholdGrid.uxMaxThreshold.Text.ToDouble() < uxMinMaxThresholdGrid.uxMinThreshold.Text.ToDouble())
                     throw new Exception("the minimum threshold can not be set Higher then the Maximum and the Maximum can not be set Lower then the Minimum.");
 
                 // More than one measurement per report is refused while either threshold box is
@@ -375,8 +375,8 @@ namespace ZalleDex
 
                     // Stored thresholds are converted with ToFahrenheit for display, while
                     // uxSave_Click converts typed Fahrenheit back with ToCelsius.
-                    uxMinMaxThresholdGrid.uxMaxThreshold.Text = Sensor.MaximumThreshold.ToDouble().ToFahrenheit().ToString();
-                    uxMinMaxThresholdGrid.uxMinThreshold.Text = Sensor.MinimumThreshold.ToDouble().ToFahrenheit().ToString();
+                    uxMinMaxThresholdGrid.uxMaxThreshold.Text = (Sensor.MaximumThreshold.ToDouble() / 10).ToFahrenheit().ToString();
+                    uxMinMaxThresholdGrid.uxMinThreshold.Text = (Sensor.MinimumThreshold.ToDouble() / 10).ToFahrenheit().ToString();
                 }
                 else if (Sensor.BelvadorApplicationID == 46)
                 {
@@ -409,8 +409,8 @@ namespace ZalleDex
                     uxMinMaxThresholdGrid.uxMaxThresholdSlide.IsSnapToTickEnabled = true;
                     uxMinMaxThresholdGrid.uxMaxThresholdSlide.TickFrequency = 1;
 
-                    uxMinMaxThresholdGrid.uxMaxThreshold.Text = Sensor.MaximumThreshold.ToDouble().ToFahrenheit().ToString();
-                    uxMinMaxThresholdGrid.uxMinThreshold.Text = Sensor.MinimumThreshold.ToDouble().ToFahrenheit().ToString();
+                    uxMinMaxThresholdGrid.uxMaxThreshold.Text = (Sensor.MaximumThreshold.ToDouble() / 10).ToFahrenheit().ToString();
+                    uxMinMaxThresholdGrid.uxMinThreshold.Text = (Sensor.MinimumThreshold.ToDouble() / 10).ToFahrenheit().ToString();
                 }
             }
             catch (Exception ex)
@@ -422,8 +422,8 @@ namespace ZalleDex
         }
 
         /// <summary>
-        /// Handles the toggle's Unchecked event; the stored thresholds are shown directly, with no
-        /// conversion, in every branch.
+        /// Handles the toggle's Unchecked event; the stored thresholds are shown with no
+        /// Fahrenheit conversion in every branch.
         /// </summary>
         private void Celsius(object sender, RoutedEventArgs e)
         {
@@ -445,8 +445,8 @@ namespace ZalleDex
                     uxMinMaxThresholdGrid.uxMaxThresholdSlide.IsSnapToTickEnabled = true;
                     uxMinMaxThresholdGrid.uxMaxThresholdSlide.TickFrequency = 1;
 
-                    uxMinMaxThresholdGrid.uxMaxThreshold.Text = Sensor.MaximumThreshold.ToDouble().ToString();
-                    uxMinMaxThresholdGrid.uxMinThreshold.Text = Sensor.MinimumThreshold.ToDouble().ToString();
+                    uxMinMaxThresholdGrid.uxMaxThreshold.Text = (Sensor.MaximumThreshold.ToDouble() / 10).ToString();
+                    uxMinMaxThresholdGrid.uxMinThreshold.Text = (Sensor.MinimumThreshold.ToDouble() / 10).ToString();
                 }
                 else if (Sensor.BelvadorApplicationID == 46)
                 {
@@ -476,8 +476,8 @@ namespace ZalleDex
                     uxMinMaxThresholdGrid.uxMaxThresholdSlide.IsSnapToTickEnabled = true;
                     uxMinMaxThresholdGrid.uxMaxThresholdSlide.TickFrequency = 1;
 
-                    uxMinMaxThresholdGrid.uxMaxThreshold.Text = Sensor.MaximumThreshold.ToDouble().ToString();
-                    uxMinMaxThresholdGrid.uxMinThreshold.Text = Sensor.MinimumThreshold.ToDouble().ToString();
+                    uxMinMaxThresholdGrid.uxMaxThreshold.Text = (Sensor.MaximumThreshold.ToDouble() / 10).ToString();
+                    uxMinMaxThresholdGrid.uxMinThreshold.Text = (Sensor.MinimumThreshold.ToDouble() / 10).ToString();
                 }
             }
             catch (Exception ex)

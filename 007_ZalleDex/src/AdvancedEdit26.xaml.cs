@@ -103,6 +103,18 @@ namespace ZalleDex
                 this.uxWifiSensor.SSID2.IsReadOnly = true;
                 this.uxWifiSensor.SSID3.IsReadOnly = true;
             }
+
+            Gateway gat = Gateway.LoadBySensorID(Sensor.SensorID);
+            if (Sensor.IsWiFiSensor && gat != null && gat.GatewayType != null)
+            {
+                this.uxWifiSensor.uxFlashLED.IsChecked = gat.LedActiveTime != 0;
+                this.uxWifiSensor.uxServerhostAddressTxtBox.Text = gat.ServerHostAddress;
+                this.uxWifiSensor.uxPortText.Text = gat.Port.ToString();
+                this.uxWifiSensor.staticIpAddressTextBox.Text = gat.GatewayIP;
+                this.uxWifiSensor.uxGatewaySubnet.Text = gat.GatewaySubnet;
+                this.uxWifiSensor.uxDefaultRouterIP.Text = gat.DefaultRouterIP;
+                this.uxWifiSensor.uxGatewayDNS.Text = gat.GatewayDNS;
+            }
         }
 
         private void uxSave_Click(object sender, RoutedEventArgs e)
@@ -142,10 +154,10 @@ namespace ZalleDex
                 if (System.Windows.MessageBox.Show("Heartbeats of less than one hour may severly impact battery life. \r\nPress OK to acknowledge.", "Heartbeat Confirmation", MessageBoxButton.OKCancel) == MessageBoxResult.Cancel) return;
 
             col["ReportInterval"] = this.uxReportIntervalGrid.uxReportInterval.Text;
-            // The active state interval is capped at the sensor's ReportInterval; for example,
+            // The active state interval is capped at the entered report interval; for example,
             // with a ReportInterval of 10 and an entry of 30, the box is set to 10.
-            if (Sensor.ReportInterval < this.uxActiveStateIntervalGrid.uxActiveStateInterval.Text.ToDouble())
-                this.uxActiveStateIntervalGrid.uxActiveStateInterval.Text = Sensor.ReportInterval.ToString();
+            if (this.uxReportIntervalGrid.uxReportInterval.Text.ToDouble() < this.uxActiveStateIntervalGrid.uxActiveStateInterval.Text.ToDouble())
+                this.uxActiveStateIntervalGrid.uxActiveStateInterval.Text = this.uxReportIntervalGrid.uxReportInterval.Text;
             col["ActiveStateInterval"] = this.uxActiveStateIntervalGrid.uxActiveStateInterval.Text;
             // Local offset from UTC; subtracting it turns the local start and end times into UTC.
             // At UTC-5 the offset is -5 hours, so a local 08:00 start is stored as 13:00.

@@ -307,10 +307,13 @@ namespace ZalleDex
                 // Every save sets the hop limit to 1, whatever it was before.
                 Sensor.MaximumNetworkHops = 1;
 
-                if ((bool)uxSyncOffsetGrid.uxtogsync.IsChecked)
-                    Sensor.TransmitOffset = 5;
-                else
-                    Sensor.TransmitOffset = 0;
+                if (this.Sensor.BelvadorApplication.IsTriggerProfile == eApplicationProfileType.Interval)
+                {
+                    if ((bool)uxSyncOffsetGrid.uxtogsync.IsChecked)
+                        Sensor.TransmitOffset = 5;
+                    else
+                        Sensor.TransmitOffset = 0;
+                }
 
                 // The gateway is loaded again instead of reusing the one from Page_Load, and the
                 // same guard decides whether the Wi-Fi fields are written.

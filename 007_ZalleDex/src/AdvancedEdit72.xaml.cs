@@ -320,7 +320,7 @@ namespace ZalleDex
                 if (activeInterval == double.MinValue)
                     throw new Exception("Active Interval needs to be numeric");
                 //MinMaxHys Threshold
-                if ((uxMinMaxHystGrid.uxMinThreshold.Text.ToDouble().ToLong()) > uxMinMaxHystGrid.uxMaxThreshold.Text.ToDouble().ToLong() || uxMinMaxHystGrid.uxMaxThreshold.Text.ToDouble().ToLong() < uxMinMaxHystGrid.uxMinThreshold.Text.ToDouble().ToLong())
+                if ((uxMinMaxHystGrid.uxMinThreshold.Text.ToDouble()) > uxMinMaxHystGrid.uxMaxThreshold.Text.ToDouble() || uxMinMaxHystGrid.uxMaxThreshold.Text.ToDouble() < uxMinMaxHystGrid.uxMinThreshold.Text.ToDouble())
                     throw new Exception("the minimum threshold can not be set Higher then the Maximum and the Maximum can not be set Lower then the Minimum.");
                 //Mesurements per Transmission
                 if ((uxMinMaxHystGrid.uxMinThreshold.Text == "" || uxMinMaxHystGrid.uxMaxThreshold.Text == "") && (uxMeasurementsPerTransmissionGrid.uxMesurementsPerTransmission.Text.ToInt() > 1))
@@ -335,13 +335,6 @@ namespace ZalleDex
                 this.Sensor.SensorName = uxSensorNameGrid.uxSensorName.Text;
                 this.Sensor.ReportInterval = uxReportIntervalGrid.uxReportInterval.Text.ToDouble();
                 this.Sensor.MaximumNetworkHops = 1;
-
-
-                // Scaling values are written here on every save, even when the boxes are empty;
-                // the firmware check further down writes them again only when non-empty.
-                ZeroToFiveVolts.SetHighValue(Sensor.SensorID, uxHighVal.Text.ToDouble());
-                ZeroToFiveVolts.SetLowValue(Sensor.SensorID, uxLowVal.Text.ToDouble());
-                ZeroToFiveVolts.SetLabel(Sensor.SensorID, uxLabel.Text);
 
                 // Local minus UTC; subtracting it turns the chosen local times into UTC, e.g. at
                 // UTC-5 the offset is -5 h and a start of 08:00 is stored as 13:00.
@@ -363,15 +356,15 @@ namespace ZalleDex
                 }
 
 
-                // An empty box first sets the default, but the clamp test below still runs and
-                // sets the final value.
+                // An empty box sets the default; otherwise the clamp test below sets the final
+                // value.
                 if (string.IsNullOrEmpty(uxMinMaxHystGrid.uxMinThreshold.Text))
                 {
                     this.Sensor.MinimumThreshold = BelvadorApplicationBase.DefaultMinimumThreshold;
                 }
                 // Minimum is capped at 5500 thousandths, so "6" becomes 6000 and then 5500, while
                 // "3.2" is stored as 3200.
-                if ((uxMinMaxHystGrid.uxMinThreshold.Text.ToDouble() * 1000).ToLong() > 5500)
+                else if ((uxMinMaxHystGrid.uxMinThreshold.Text.ToDouble() * 1000).ToLong() > 5500)
                 {
                     this.Sensor.MinimumThreshold = 5500;
                 }
@@ -386,14 +379,14 @@ namespace ZalleDex
                     this.Sensor.MaximumThreshold = BelvadorApplicationBase.DefaultMaximumThreshold;
                 }
                 // The maximum gets the same 5500 cap as the minimum.
-                if ((uxMinMaxHystGrid.uxMaxThreshold.Text.ToDouble() * 1000).ToLong() > 5500)
+                else if ((uxMinMaxHystGrid.uxMaxThreshold.Text.ToDouble() * 1000).ToLong() > 5500)
                 {
                     this.Sensor.MaximumThreshold = 5500;
                 }
 
                 // If the stored minimum exceeds the typed maximum, the maximum is raised to it,
                 // e.g. minimum 3000 and "2" (2000) give a maximum of 3000.
-                if (this.Sensor.MinimumThreshold > (uxMinMaxHystGrid.uxMaxThreshold.Text.ToDouble() * 1000).ToLong())
+                else if (this.Sensor.MinimumThreshold > (uxMinMaxHystGrid.uxMaxThreshold.Text.ToDouble() * 1000).ToLong())
                 {
                     this.Sensor.MaximumThreshold = this.Sensor.MinimumThreshold;
                 }
@@ -404,39 +397,42 @@ namespace ZalleDex
 
 
                 //Delay
-                if (uxDelay.Text.ToInt()<0 || string.IsNullOrEmpty(uxDelay.Text))
+                if (ConfigData.FindValue("AdvancedShowPowerOptions") == "True")
                 {
-                    // Delay is typed in seconds and stored in milliseconds; negative or empty
-                    // gives 0, above 30 s gives 30000, and "12" gives 12000.
-                    this.Sensor.Calibration4 = 0;
-                }
-                else if (uxDelay.Text.ToInt()*1000>30000)
-                {
-                    this.Sensor.Calibration4 = 30000;
-                }
-                else
-                {
-                    this.Sensor.Calibration4 = uxDelay.Text.ToLong() * 1000;
-                }
+                    if (uxDelay.Text.ToInt()<0 || string.IsNullOrEmpty(uxDelay.Text))
+                    {
+                        // Delay is typed in seconds and stored in milliseconds; negative or empty
+                        // gives 0, above 30 s gives 30000, and "12" gives 12000.
+                        this.Sensor.Calibration4 = 0;
+                    }
+                    else if (uxDelay.Text.ToInt()*1000>30000)
+                    {
+                        this.Sensor.Calibration4 = 30000;
+                    }
+                    else
+                    {
+                        this.Sensor.Calibration4 = uxDelay.Text.ToLong() * 1000;
+                    }
 
-                //PowerOption
-                if (uxPowerOptions.SelectedValue.ToInt() == 0)
-                {
-                    // Values 0–3 are copied as they are; with no selection, none of the branches
-                    // match and Calibration3 keeps its previous value.
-                    this.Sensor.Calibration3 = 0;
-                }
-                else if (uxPowerOptions.SelectedValue.ToInt() == 1)
-                {
-                    this.Sensor.Calibration3 = 1;
-                }
-                else if (uxPowerOptions.SelectedValue.ToInt() == 2)
-                {
-                    this.Sensor.Calibration3 = 2;
-                }
-                else if (uxPowerOptions.SelectedValue.ToInt() == 3)
-                {
-                    this.Sensor.Calibration3 = 3;
+                    //PowerOption
+                    if (uxPowerOptions.SelectedValue.ToInt() == 0)
+                    {
+                        // Values 0–3 are copied as they are; with no selection, none of the branches
+                        // match and Calibration3 keeps its previous value.
+                        this.Sensor.Calibration3 = 0;
+                    }
+                    else if (uxPowerOptions.SelectedValue.ToInt() == 1)
+                    {
+                        this.Sensor.Calibration3 = 1;
+                    }
+                    else if (uxPowerOptions.SelectedValue.ToInt() == 2)
+                    {
+                        this.Sensor.Calibration3 = 2;
+                    }
+                    else if (uxPowerOptions.SelectedValue.ToInt() == 3)
+                    {
+                        this.Sensor.Calibration3 = 3;
+                    }
                 }
 
                 //Recovery

@@ -30,8 +30,9 @@ namespace ZalleDex
                 int actVal = (this.uxActual.Text.ToDouble() * 1000).ToInt();
                 if (obsVal > 0 && actVal > 0)
                 {
-                    int s1 = (obsVal * 20470 / Sensor.Calibration1).ToInt();
-                    Sensor.Calibration1 = (actVal * 20470 / s1);
+                    int s1 = (int)((long)obsVal * 20470 / Sensor.Calibration1);
+                    if (s1 > 0)
+                        Sensor.Calibration1 = (int)((long)actVal * 20470 / s1);
                 }
             }
 

@@ -37,7 +37,8 @@ namespace ZalleDex
         {
             // Replaces the bound sensor with a fresh copy loaded by ID, so later edits and saves
             // work on the stored state.
-            Sensor = Sensor.Load(Sensor.SensorID);
+            var sensorID = Sensor.SensorID;
+            Sensor = Sensor.Load(sensorID);
 
             // The input panel isNotDirty is shown only when the sensor can take an update;
             // otherwise the isDirty panel takes its place.
@@ -54,7 +55,7 @@ namespace ZalleDex
 
             uxIsFahrenheit.CheckedContent = "Fahrenheit";
             uxIsFahrenheit.UncheckedContent = "Celsius";
-            uxIsFahrenheit.IsChecked = Temperature.IsFahrenheit(Sensor.SensorID);
+            uxIsFahrenheit.IsChecked = Temperature.IsFahrenheit(sensorID);
         }
 
 

@@ -47,14 +47,14 @@ namespace ZalleDex
                 if (Sensor.Calibration4 != long.MinValue)
                 {
                     comboVal = 0;
-                    // Integer division drops the remainder, so a stored 125 shows as 12.
-                    uxActual.Text = (Sensor.Calibration4 / 10).ToString();
+                    // Dividing by 10.0 keeps the tenth, so a stored 125 shows as 12.5.
+                    uxActual.Text = (Sensor.Calibration4 / 10.0).ToString();
                     cmi1.IsSelected = true;
                 }
                 else
                 {
                     comboVal = 1;
-                    uxActual.Text = (Sensor.Calibration3 / 10).ToString();
+                    uxActual.Text = (Sensor.Calibration3 / 10.0).ToString();
                     cmi2.IsSelected = true;
                 }
 

@@ -102,6 +102,7 @@ namespace ZalleDex {
 						this.uxTimeChange2.Visibility = Visibility.Visible;
 						this.uxTimeChangeValue.Visibility = Visibility.Visible;
 						this.uxTimeChangeValue.Text = Serialized[3];
+						isTimerActive = true;
 					} else {
 						this.uxTimeChange2.Visibility = Visibility.Hidden;
 						this.uxTimeChange1.Visibility = Visibility.Visible;
@@ -142,6 +143,7 @@ namespace ZalleDex {
 						this.uxTimeChange2.Visibility = Visibility.Visible;
 						this.uxTimeChangeValue.Visibility = Visibility.Visible;
 						this.uxTimeChangeValue.Text = Serialized[2];
+						isTimerActive = true;
 					} else {
 						this.uxTimeChange2.Visibility = Visibility.Hidden;
 						this.uxTimeChange1.Visibility = Visibility.Visible;

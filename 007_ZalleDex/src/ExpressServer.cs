@@ -36,11 +36,11 @@ namespace ZalleDex
 			TCPPort = tcpPort;
 			UDPPort = udpPort;
 			
-			StartTCPListeners();
-			StartUDPSockets();
-
 			_IsRunning = true;
 			_RunningClients = 0;
+
+			StartTCPListeners();
+			StartUDPSockets();
 		}
 
 		public void Stop()
@@ -121,7 +121,7 @@ namespace ZalleDex
 
 			try
 			{
-				_RunningClients++;
+				Interlocked.Increment(ref _RunningClients);
 
 				clientStream.ReadTimeout = 30 * 1000;
 
@@ -233,7 +233,7 @@ namespace ZalleDex
 			}
 			finally
 			{
-				_RunningClients--;
+				Interlocked.Decrement(ref _RunningClients);
 				tcpClient.Close();
 			}
 		}
@@ -246,6 +246,7 @@ namespace ZalleDex
 		{
 			_UdpBuffer = new byte[4096];
 			UdpClient udpSocket = new UdpClient(new IPEndPoint(IPAddress.Any, UDPPort));
+			_UdpSockets.Add(udpSocket.Client);
 
 			udpSocket.BeginReceive(HandleUDPRequestAsync, udpSocket);
 		}
@@ -272,6 +273,7 @@ namespace ZalleDex
 						//workaround: creats a new listener when sent a RST packet
 						udpListener.Close();
 						var newUdpListener = new UdpClient(localEP);
+						_UdpSockets.Add(newUdpListener.Client);
 						newUdpListener.BeginReceive(HandleUDPRequestAsync, newUdpListener);
 						return;
 					}
@@ -290,7 +292,7 @@ namespace ZalleDex
 		{
 			try
 			{
-				_RunningClients++;
+				Interlocked.Increment(ref _RunningClients);
 
 				var messageLength = Message.Length;
 				if (messageLength < 16)
@@ -400,7 +402,7 @@ namespace ZalleDex
 			}
 			finally
 			{
-				_RunningClients--;
+				Interlocked.Decrement(ref _RunningClients);
 			}
 		}
 
@@ -599,6 +601,7 @@ namespace ZalleDex
 				var iv = sensorGateway.CurrentEncryptionIVCounter;
 				var ivExtention = new byte[4];
 				rngPadding.GetBytes(ivExtention);
+				rngPadding.Dispose();
 				Array.Copy(ivExtention, 0, iv, 12, 4);
 				Array.Copy(ivExtention, 0, responseBuffer, 4, 4);
 
@@ -1598,6 +1601,7 @@ namespace ZalleDex
 							MSAPI msapi = new MSAPI(FirstMessage, 0);
 							if ((messageStream.Length + msapi.frame.Length) > gateway.MaxMessageLength)
 							{
+								messageInfo.More = messageInfo.Count > 0;
 								break;
 							}
 							else
@@ -1617,7 +1621,7 @@ namespace ZalleDex
 						{
 							MSAPI msapi = new MSAPI(Belvador.Sensor.SensorhoodConfig(gateway.GatewayID, gateway.SensorhoodID, gateway.SensorhoodTransmitions), 0);
 							if ((messageStream.Length + msapi.frame.Length) > gateway.MaxMessageLength)
-							{ }
+								messageInfo.More = messageInfo.Count > 0;
 							else
 							{
 								messageInfo.Count++;
@@ -1628,6 +1632,7 @@ namespace ZalleDex
 				}
 				foreach (var sensor in sensorList.OrderBy(s=>s.SensorID))
 				{
+					if (messageInfo.More) break;
 					if (sensor.PendingActionControlCommand)
 					{
 						try
@@ -1644,6 +1649,7 @@ namespace ZalleDex
 										MSAPI msapi = new MSAPI(a, priority ? (byte)2 : (byte)0);
 										if ((messageStream.Length + msapi.frame.Length) > gateway.MaxMessageLength)
 										{
+											messageInfo.More = messageInfo.Count > 0;
 											break;
 										}
 										else
@@ -1659,7 +1665,7 @@ namespace ZalleDex
 									}
 								}
 							}
-							if (messageCount > 290)
+							if (messageCount > 290 || messageInfo.More)
 							{
 								messageInfo.More = true;
 								break;
@@ -1679,6 +1685,7 @@ namespace ZalleDex
 							MSAPI msapi = new MSAPI(sensor.SensorhoodConfig(), 0);
 							if ((messageStream.Length + msapi.frame.Length) > gateway.MaxMessageLength)
 							{
+								messageInfo.More = messageInfo.Count > 0;
 								break;
 							}
 							else
@@ -1697,6 +1704,7 @@ namespace ZalleDex
 							MSAPI msapi = new MSAPI(sensor.GeneralConfig(24), 0);
 							if ((messageStream.Length + msapi.frame.Length) > gateway.MaxMessageLength)
 							{
+								messageInfo.More = messageInfo.Count > 0;
 								break;
 							}
 							else
@@ -1714,6 +1722,7 @@ namespace ZalleDex
 							MSAPI msapi = new MSAPI(sensor.GeneralConfig(25), 0);
 							if ((messageStream.Length + msapi.frame.Length) > gateway.MaxMessageLength)
 							{
+								messageInfo.More = messageInfo.Count > 0;
 								break;
 							}
 							else
@@ -1732,6 +1741,7 @@ namespace ZalleDex
 							MSAPI msapi = new MSAPI(sensor.ProfileConfig(28), 0);
 							if ((messageStream.Length + msapi.frame.Length) > gateway.MaxMessageLength)
 							{
+								messageInfo.More = messageInfo.Count > 0;
 								break;
 							}
 							else
@@ -1749,6 +1759,7 @@ namespace ZalleDex
 							MSAPI msapi = new MSAPI(sensor.ProfileConfig(29), 0);
 							if ((messageStream.Length + msapi.frame.Length) > gateway.MaxMessageLength)
 							{
+								messageInfo.More = messageInfo.Count > 0;
 								break;
 							}
 							else
@@ -2026,7 +2037,7 @@ namespace ZalleDex
 			bool valid = false;
 			byte[] IPAddress;
 
-			string[] ValidateIP = hostAddress.Split(new char[] { '.' });
+			string[] ValidateIP = (hostAddress ?? string.Empty).Split(new char[] { '.' });
 			if (ValidateIP.Length == 4)
 			{
 				valid = true;

@@ -181,7 +181,7 @@ namespace ZalleDex
         /// <summary>
         /// Connects over TCP to the GatewayAddress and GatewayPort entries in Desktop.themeDict,
         /// using the first address DNS returns, and writes the buffer. It then polls every 100 ms
-        /// until data arrives or the connection drops. A reply of one byte or more yields "Success"
+        /// until data arrives, ReadTimeout passes or the connection drops. A reply of one byte or more yields "Success"
         /// without its content being inspected; exceptions are logged and yield "Failed".
         /// </summary>
         private string SendRequestToGateway(byte[] buffer)
@@ -204,6 +204,7 @@ namespace ZalleDex
 
                 Byte[] bBuffer = new Byte[4096];
                 Int32 size = 0;
+                DateTime waitStart = DateTime.UtcNow;
 
                 while (true)
                 {
@@ -235,9 +236,14 @@ namespace ZalleDex
                         }
                         return "failed";
                     }
-                    // Read is called only when DataAvailable is true, so ReadTimeout doesn't limit
-                    // this loop; it ends only on a reply, a read error or a lost connection.
+                    // Read is called only when DataAvailable is true, so the loop checks ReadTimeout
+                    // itself; it ends on a reply, a read error, a lost connection or that timeout.
                     Thread.Sleep(100);
+
+                    if ((DateTime.UtcNow - waitStart).TotalMilliseconds > networkStream.ReadTimeout)
+                    {
+                        break;
+                    }
 
                     if (!gateway.Connected)
                     {
@@ -300,9 +306,9 @@ namespace ZalleDex
                     string message = SendRequestToGateway(setServerPacket);
 
                     MessageBox.Show(message);
+                    // Re-enabled once the reply has been handled.
+                    Dispatcher.BeginInvoke(new Action(() => btnConfigUSB.IsEnabled = true));
                 }) { CurrentCulture = System.Globalization.CultureInfo.GetCultureInfo("en-US") }.Start();
-                // Re-enabled as soon as the thread starts, not when the reply arrives.
-                btnConfigUSB.IsEnabled = true;
             }
             catch (Exception)
             {
@@ -455,6 +461,7 @@ namespace ZalleDex
                     if (!ServiceRunning)
                     {
                         MessageBox.Show("Service did not start in the expected timeframe!");
+                        Dispatcher.BeginInvoke(new Action(() => btnStartService.IsEnabled = true));
                     }
                     else
                     {

@@ -16,6 +16,7 @@ namespace ZalleDex
             image.MakeTransparent(Color.DarkGray);
             MemoryStream ms = new MemoryStream();
             image.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+            image.Dispose();
             ms.Position = 0;
             BitmapImage bi = new BitmapImage();
             bi.BeginInit();

@@ -48,12 +48,19 @@ namespace ZalleDex
         /// </summary>
         public string CompareValue
         {
-            get { return uxCompareValue.Text.ToDouble().ToString(); }
+            get
+            {
+                double r = uxCompareValue.Text.ToDouble();
+                if (r == double.MinValue)
+                    r = 11;
+                return r.ToString();
+            }
             set 
             { 
                 double r = value.ToDouble();
                 if (r == double.MinValue)
                     r = 11;
+                uxCompareValue.Text = r.ToString();
             }
         }
         /// <summary>

@@ -275,6 +275,11 @@ namespace ZalleDex
                 {
 
                     this.uxExportWorking.Visibility = Visibility.Hidden; ;
+                    if (e.Error != null)
+                    {
+                        MessageBox.Show("Error exporting sensor history.");
+                        Desktop.Log(e.Error.Message);
+                    }
                 };
                 w.DoWork += delegate(object s, DoWorkEventArgs e)
                 {

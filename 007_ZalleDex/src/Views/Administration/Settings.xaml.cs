@@ -24,7 +24,7 @@ namespace ZalleDex.Views.Administration
         private void Save_Click(object sender, RoutedEventArgs e)
         {
             double result = 0;
-            if (double.TryParse(uxTimer.Text, out result))
+            if (double.TryParse(uxTimer.Text, out result) && result > 0)
             {
                 ConfigData cd = ConfigData.Find("FirstTimer");
                 cd.Value = uxTimer.Text;
@@ -40,7 +40,7 @@ namespace ZalleDex.Views.Administration
             }
             else this.Dispatcher.Invoke((Action)(() =>
             {
-                Content = "Sensor Limit needs to be a positive number";
+                uxTimerSaveError.Content = "Sensor Limit needs to be a positive number";
             }));
 
         }

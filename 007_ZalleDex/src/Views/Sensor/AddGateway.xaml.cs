@@ -124,6 +124,14 @@ namespace ZalleDex.Views.Sensor
                                     Manual.Visibility = Visibility.Visible;
                                 }));
                         }
+                        else
+                            Dispatcher.Invoke(new Action(delegate()
+                            {
+                                uxSave.IsEnabled = true;
+                                uxCancel.IsEnabled = true;
+                                uxMessage.Content = "Unable to download gateway information!";
+                                Manual.Visibility = Visibility.Visible;
+                            }));
                     }
                     catch (Exception ex)
                     {

@@ -160,6 +160,7 @@ namespace ZalleDex.Views.Sensor
                                     sens.SetDefaults();
                                     sens.ForceInsert();
 
+                                    string gatewayMessage = null;
                                     if (sens.SensorTypeID == 4)
                                     {
                                         Gateway gate = Gateway.LoadBySensorID(sens.SensorID);
@@ -181,7 +182,7 @@ namespace ZalleDex.Views.Sensor
                                                 {
                                                     Dispatcher.Invoke((Action)delegate
                                                     {
-                                                        uxMessage.Content = "This gateway type is not supported by express.";
+                                                        uxMessage.Content = gatewayMessage = "This gateway type is not supported by express.";
                                                     });
                                                 }
                                             }
@@ -189,7 +190,7 @@ namespace ZalleDex.Views.Sensor
                                             {
                                                 Dispatcher.Invoke((Action)delegate
                                                 {
-                                                    uxMessage.Content = "Unable to download gateway information!  Please contact technical support.";
+                                                    uxMessage.Content = gatewayMessage = "Unable to download gateway information!  Please contact technical support.";
                                                 });
                                             }
                                        
@@ -202,7 +203,7 @@ namespace ZalleDex.Views.Sensor
                                         DesktopInstance.SensorList.Add(sens);
                                         uxSave.IsEnabled = true;
                                         uxCancel.IsEnabled = true;
-                                        uxMessage.Content = "Sensor added to database";
+                                        uxMessage.Content = gatewayMessage == null ? "Sensor added to database" : "Sensor added to database. " + gatewayMessage;
                                     });
                                 }
                                 else

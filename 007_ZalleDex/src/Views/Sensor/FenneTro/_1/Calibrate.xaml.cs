@@ -92,7 +92,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._1
 		/// <param name="e">The e.</param>
 		private void uxSave_Click(object sender, RoutedEventArgs e)
 		{
-			if (new System.Version(this.Sensor.FirmwareVersion) > new System.Version("2.0.0.0"))
+			if (new System.Version(this.Sensor.FirmwareVersion) > new System.Version("2.0.0.0") || this.Sensor.SensorTypeID == 4)
 			{
 				int secondsLastValue = (Belvador.ExtentionMethods.LinearInterpolation(uxLastDataMessage.Text.ToDouble(), Analog.GetLowValue(this.Sensor.SensorID), 0, Analog.GetHighValue(this.Sensor.SensorID), 1.25) * 1000).ToInt();
 				int secondsUserValue = (Belvador.ExtentionMethods.LinearInterpolation(uxLastDataMessage2.Text.ToDouble(), Analog.GetLowValue(this.Sensor.SensorID), 0, Analog.GetHighValue(this.Sensor.SensorID), 1.25) * 1000).ToInt();
@@ -111,7 +111,10 @@ namespace ZalleDex.Views.Sensor.FenneTro._1
 					}
 
 					int reverse = (secondsLastValue * 20470 / this.Sensor.Calibration1).ToInt();
-					this.Sensor.Calibration1 = (secondsUserValue * 20470) / reverse;
+					if (reverse > 0)
+					{
+						this.Sensor.Calibration1 = (secondsUserValue * 20470) / reverse;
+					}
 				}
 
 				this.Sensor.Save();

@@ -179,10 +179,10 @@ namespace ZalleDex.Views.Sensor.FenneTro._12
                 if (!string.IsNullOrWhiteSpace(uxHysteresisGrid.uxAwareStateBuffer.Text))
                     Sensor.Hysteresis = (uxHysteresisGrid.uxAwareStateBuffer.Text.ToDouble() * 60).ToLong();
 
-                // Hysteresis / 60 is integer division: with interval 2 and hysteresis 150, 150/60
-                // is 2 and nothing changes; with interval 1 and hysteresis 180, 3 > 1, so
+                // Hysteresis / 60.0 keeps the fraction: with interval 2 and hysteresis 150, 2.5 > 2,
+                // so hysteresis becomes 120; with interval 1 and hysteresis 180, 3 > 1, so
                 // hysteresis becomes 60.
-                if (Sensor.ReportInterval < (Sensor.Hysteresis / 60))
+                if (Sensor.ReportInterval < (Sensor.Hysteresis / 60.0))
                     Sensor.Hysteresis = (Sensor.ReportInterval * 60).ToLong();
 
                 Sensor.Recovery = uxRecoveryGrid.uxLinkModeTransmission.Text.ToInt();

@@ -51,13 +51,13 @@ namespace ZalleDex.Views.Sensor.FenneTro._15
         /// </summary>
         public string CompareValue
         {
-            get { return uxCompareValue.Text.ToDouble().ToString(); }
+            get { double val = uxCompareValue.Text.ToDouble(); return (val == double.MinValue ? 0 : val).ToString(); }
             set 
             { 
                 double r = value.ToDouble();
                 if (r == double.MinValue)
                     r = 0;
-
+                uxCompareValue.Text = r.ToString();
             }
         }
         /// <summary>

@@ -61,14 +61,15 @@ namespace ZalleDex.Views.Sensor.FenneTro._16
         {
             get
             {
-                return uxCompareValue.Text.ToDouble().ToString();
+                double val = uxCompareValue.Text.ToDouble();
+                return (val == double.MinValue ? 0 : val).ToString();
             }
 
             set
             {
                 var d = value.ToDouble();
                 if (d == double.MinValue) d = 0;
-
+                uxCompareValue.Text = d.ToString();
             }
         }
 

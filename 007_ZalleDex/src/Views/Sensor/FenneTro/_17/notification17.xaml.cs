@@ -60,13 +60,15 @@ namespace ZalleDex.Views.Sensor.FenneTro._17
         {
             get
             {
-                return uxCompareValue.Text.ToDouble().ToString();
+                double val = uxCompareValue.Text.ToDouble();
+                return (val == double.MinValue ? 11 : val).ToString();
             }
 
             set
             {
                 double cv = value.ToDouble();
                 if (cv == double.MinValue) cv = 11;
+                uxCompareValue.Text = cv.ToString();
             }
         }
 

@@ -60,13 +60,15 @@ namespace ZalleDex.Views.Sensor.FenneTro._18
         {
             get
             {
-                return uxCompareValue.Text.ToDouble().ToString();
+                double val = uxCompareValue.Text.ToDouble();
+                return (val == double.MinValue ? 0 : val).ToString();
             }
 
             set
             {
                 double cv = value.ToDouble();
                 if (cv == double.MinValue) cv = 0;
+                uxCompareValue.Text = cv.ToString();
 
             }
         }

@@ -243,23 +243,26 @@ namespace ZalleDex.Views.Sensor.FenneTro._22
 				if (!string.IsNullOrEmpty(uxMinMaxHystGrid.uxMaxThreshold.Text))
 					Sensor.MaximumThreshold = (uxMinMaxHystGrid.uxMaxThreshold.Text.ToDouble() * 100).ToLong();
 
-				// Clamps the delay to the slider's 0–30000 range: "-5" and blank become 0, "45000"
-				// becomes 30000.
-				if (uxDelay.Text.ToInt() < 0 || String.IsNullOrEmpty(uxDelay.Text))
+				if(ConfigData.FindValue("AdvancedShowPowerOptions") == "True")
 				{
-					Sensor.Calibration4 = 0;
+					// Clamps the delay to the slider's 0–30000 range: "-5" and blank become 0, "45000"
+					// becomes 30000.
+					if (uxDelay.Text.ToInt() < 0 || String.IsNullOrEmpty(uxDelay.Text))
+					{
+						Sensor.Calibration4 = 0;
+					}
+					else if (uxDelay.Text.ToInt() > 30000)
+					{
+						Sensor.Calibration4 = 30000;
+					}
+					else if (string.IsNullOrWhiteSpace(uxDelay.Text) == false)
+					{
+						Sensor.Calibration4 = uxDelay.Text.ToLong();
+					}
+					// Stores the selected option's Value, the same number Page_Load uses as the list
+					// index.
+					Sensor.Calibration3 = uxPowerOptions.SelectedValue.ToInt();
 				}
-				else if (uxDelay.Text.ToInt() > 30000)
-				{
-					Sensor.Calibration4 = 30000;
-				}
-				else if (string.IsNullOrWhiteSpace(uxDelay.Text) == false)
-				{
-					Sensor.Calibration4 = uxDelay.Text.ToLong();
-				}
-				// Stores the selected option's Value, the same number Page_Load uses as the list
-				// index.
-				Sensor.Calibration3 = uxPowerOptions.SelectedValue.ToInt();
 				
 				Sensor.Recovery = uxRecoveryGrid.uxLinkModeTransmission.Text.ToInt();
 				
@@ -269,7 +272,8 @@ namespace ZalleDex.Views.Sensor.FenneTro._22
 				else
 					Sensor.TransmitOffset = 0;
 				
-				Sensor.MeasurementsPerTransmission = uxMeasurementsPerTransmissionGrid.uxMesurementsPerTransmission.Text.ToInt();
+				if (!string.IsNullOrWhiteSpace(uxMeasurementsPerTransmissionGrid.uxMesurementsPerTransmission.Text))
+					Sensor.MeasurementsPerTransmission = uxMeasurementsPerTransmissionGrid.uxMesurementsPerTransmission.Text.ToInt();
 
 				// The gateway is loaded again here rather than kept from Page_Load; every shown
 				// field overwrites the stored value.

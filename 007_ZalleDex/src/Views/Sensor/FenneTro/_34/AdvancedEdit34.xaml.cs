@@ -179,7 +179,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._34
 				{
 					throw new Exception("The TWA Minimum Threshold can not be set higher then the TWA Maximum Threshold.");
 				}
-				bool flag2 = this.uxHysteresisGrid.uxTempMinThreshold.Text.ToLong() > this.uxHysteresisGrid.uxTempMaxThreshold.Text.ToLong() || this.uxHysteresisGrid.uxTempMaxThreshold.Text.ToLong() < this.uxHysteresisGrid.uxTempMinThreshold.Text.ToLong();
+				bool flag2 = this.uxHysteresisGrid.uxTempMinThreshold.Text.ToDouble() > this.uxHysteresisGrid.uxTempMaxThreshold.Text.ToDouble() || this.uxHysteresisGrid.uxTempMaxThreshold.Text.ToDouble() < this.uxHysteresisGrid.uxTempMinThreshold.Text.ToDouble();
 				if (flag2)
 				{
 					throw new Exception("The Temperature Minimum Threshold can not be set higher then the Temperature Maximum Threshold.");
@@ -268,7 +268,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._34
 				this.Sensor.ActiveStateInterval = this.uxActiveStateIntervalGrid.uxActiveStateInterval.Text.ToDouble();
 				TimeSpan difference = DateTime.Now.Subtract(DateTime.UtcNow);
 				this.Sensor.SetTimeOfDayActive(this.uxStartEndTimeGrid.uxStartTime.Time.Subtract(difference), this.uxStartEndTimeGrid.uxEndTime.Time.Subtract(difference));
-				this.Sensor.MeasurementsPerTransmission = this.uxMeasurementsPerTransmissionGrid.uxMesurementsPerTransmission.Text.ToInt();
+				this.Sensor.MeasurementsPerTransmission = hops;
 				this.Sensor.MaximumNetworkHops = 1;
 				this.Sensor.TransmitOffset = transmitOffset;
 				this.Sensor.Recovery = this.uxRecoveryGrid.uxLinkModeTransmission.Text.ToInt();

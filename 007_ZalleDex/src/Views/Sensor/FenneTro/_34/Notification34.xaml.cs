@@ -57,13 +57,15 @@ namespace ZalleDex.Views.Sensor.FenneTro._34
             {
                 // Parses the box and formats the number again, so the returned text is normalized
                 // rather than echoing the typed text.
-                return uxCompareValue.Text.ToDouble().ToString();
+                double val = uxCompareValue.Text.ToDouble();
+                return (val == double.MinValue ? 0 : val).ToString();
             }
             set
             {
                 double tmpInt = value.ToDouble();
                 
                 if (tmpInt == double.MinValue) tmpInt = 0;
+                uxCompareValue.Text = tmpInt.ToString();
             }
         }
 

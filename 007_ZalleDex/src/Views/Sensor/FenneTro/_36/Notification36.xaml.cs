@@ -77,13 +77,13 @@ namespace ZalleDex.Views.Sensor.FenneTro._36
         {
             get
             {
-                // The text is parsed, converted with the unit chosen by IsInches, and turned into
+                // The text is parsed, converted back from the unit chosen by IsInches, and turned into
                 // a whole number by ToInt before it is returned as a string.
                 double val = uxCompareValue.Text.ToDouble();
                 if (IsInches)
-                    return val.ToInches().ToInt().ToString();
-                else
                     return val.ToCentimeter().ToInt().ToString();
+                else
+                    return val.ToInches().ToInt().ToString();
             }
             set 
             {

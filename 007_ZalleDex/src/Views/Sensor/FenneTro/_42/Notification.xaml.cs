@@ -49,6 +49,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._42
                 double d = value.ToDouble();
                 if (d == double.MinValue)
                     d = 0;
+                uxCompareValue.Text = d.ToString();
             }
         }
         public string CompareLabel

@@ -40,8 +40,11 @@ namespace ZalleDex.Views.Sensor.FenneTro._46
                         break;
 
                     case eCompareType.GreaterThanOrEqualTo:
-                    case eCompareType.LessThanOrEqualTo:
                         uxCompareType.SelectedIndex = 0;
+                        break;
+
+                    case eCompareType.LessThanOrEqualTo:
+                        uxCompareType.SelectedIndex = 1;
                         break;
 
                     default:

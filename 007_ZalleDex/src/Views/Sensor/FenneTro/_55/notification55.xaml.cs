@@ -50,6 +50,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._55
                 double d = value.ToDouble();
                 if (d == double.MinValue)
                     d = 0;
+                uxCompareValue.Text = d.ToString();
             }
         }
 

@@ -198,7 +198,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._59
                 appBaseProperties["MaximumThreshold_Manual"] = uxMinMaxThresholdGrid.uxMaxThreshold.Text;
                 appBaseProperties["delay"] = uxDelay.Text;
                 // The selected option's Value, 0 to 3, goes out as text.
-                appBaseProperties["power"] = uxPowerOptions.SelectedValue.ToString();
+                appBaseProperties["power"] = uxPowerOptions.SelectedValue?.ToString() ?? "";
 
                 Sensor.SensorName = uxSensorNameGrid.uxSensorName.Text;
                 Sensor.ActiveStateInterval = Extensions.ToDouble(uxActiveStateIntervalGrid.uxActiveStateInterval.Text);

@@ -77,6 +77,14 @@ namespace ZalleDex.Views.Sensor.FenneTro._62
                 // Shown only when the sensor is Wi‑Fi and its gateway exists with a non-null type;
                 // Save uses the same test before writing gateway data.
                 uxWifiSensor.Visibility = System.Windows.Visibility.Visible;
+
+                uxWifiSensor.uxFlashLED.IsChecked = g.LedActiveTime != 0;
+                uxWifiSensor.uxServerhostAddressTxtBox.Text = g.ServerHostAddress;
+                uxWifiSensor.uxPortText.Text = g.Port.ToString();
+                uxWifiSensor.staticIpAddressTextBox.Text = g.GatewayIP;
+                uxWifiSensor.uxGatewaySubnet.Text = g.GatewaySubnet;
+                uxWifiSensor.uxDefaultRouterIP.Text = g.DefaultRouterIP;
+                uxWifiSensor.uxGatewayDNS.Text = g.GatewayDNS;
             }
             else
             {

@@ -44,7 +44,8 @@ namespace ZalleDex.Views.Sensor.FenneTro._65
         {
             // Sensor must be assigned before Loaded fires, because its ID is read here to reload
             // it.
-            Sensor = Belvador.Sensor.Load(Sensor.SensorID);
+            var sensorID = Sensor.SensorID;
+            Sensor = Belvador.Sensor.Load(sensorID);
             if (Sensor != null && Sensor.CanUpdate)
             {
                 isDirty.Visibility = Visibility.Collapsed;
@@ -58,7 +59,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._65
             uxIsFahrenheit.CheckedContent = "Fahrenheit";
             uxIsFahrenheit.UncheckedContent = "Celsius";
             // The unit toggle starts at the unit recorded for this sensor.
-            uxIsFahrenheit.IsChecked = Temperature.IsFahrenheit(Sensor.SensorID);
+            uxIsFahrenheit.IsChecked = Temperature.IsFahrenheit(sensorID);
 
         }
         private void Celscius(object sender, RoutedEventArgs e)

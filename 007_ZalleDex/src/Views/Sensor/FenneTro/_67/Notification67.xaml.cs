@@ -54,6 +54,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._67
             get
             {
                     double value = uxCompareValue.Text.ToDouble();
+                    if (value == Double.MinValue) value = 0;
                     string CompareValue = string.Empty;
 
                     switch (_Scale)

@@ -140,23 +140,19 @@ namespace ZalleDex.Views.Sensor.FenneTro._70 {
 
                 if (String.IsNullOrEmpty(this.uxMinMaxHystGrid.uxHyst.Text) || this.uxMinMaxHystGrid.uxHyst.Text.ToDouble() < 0) {
                     this.Sensor.Hysteresis = 0;
-                }
-                if (this.uxMinMaxHystGrid.uxHyst.Text.ToDouble() > 100000) {
+                } else if (this.uxMinMaxHystGrid.uxHyst.Text.ToDouble() > 100000) {
                     this.Sensor.Hysteresis = 100000;
                 } else { this.Sensor.Hysteresis = (this.uxMinMaxHystGrid.uxHyst.Text.ToDouble() * 10).ToLong(); }
-                if (String.IsNullOrEmpty(this.uxMinMaxHystGrid.uxMintxtbx.Text) || this.uxMinMaxHystGrid.uxMintxtbx.Text.ToLong() < 0) {
+                if (String.IsNullOrEmpty(this.uxMinMaxHystGrid.uxMintxtbx.Text) || this.uxMinMaxHystGrid.uxMintxtbx.Text.ToDouble() < 0) {
                     this.Sensor.MinimumThreshold = Belvador.BelvadorApplicationBase.DefaultMinimumThreshold;
-                }
-                if (this.uxMinMaxHystGrid.uxMintxtbx.Text.ToDouble().ToLong() > 145000) {
+                } else if (this.uxMinMaxHystGrid.uxMintxtbx.Text.ToDouble().ToLong() > 145000) {
                     this.Sensor.MinimumThreshold = 145000;
                 } else { this.Sensor.MinimumThreshold = (this.uxMinMaxHystGrid.uxMintxtbx.Text.ToDouble() * 10).ToLong(); }
                 if (String.IsNullOrEmpty(this.uxMinMaxHystGrid.uxMaxtxtbx.Text) || this.uxMinMaxHystGrid.uxMaxtxtbx.Text.ToDouble().ToLong() < 0) {
                     this.Sensor.MaximumThreshold = Belvador.BelvadorApplicationBase.DefaultMaximumThreshold;
-                }
-                if (this.uxMinMaxHystGrid.uxMaxtxtbx.Text.ToDouble().ToLong() > 145000) {
+                } else if (this.uxMinMaxHystGrid.uxMaxtxtbx.Text.ToDouble().ToLong() > 145000) {
                     this.Sensor.MaximumThreshold = 145000;
-                }
-                if (this.uxMinMaxHystGrid.uxMintxtbx.Text.ToDouble().ToLong() > this.uxMinMaxHystGrid.uxMaxtxtbx.Text.ToLong()) {
+                } else if (this.uxMinMaxHystGrid.uxMintxtbx.Text.ToDouble().ToLong() > this.uxMinMaxHystGrid.uxMaxtxtbx.Text.ToLong()) {
                     this.Sensor.MaximumThreshold = (this.uxMinMaxHystGrid.uxMintxtbx.Text.ToDouble() * 10).ToLong();
                 } else { this.Sensor.MaximumThreshold = (this.uxMinMaxHystGrid.uxMaxtxtbx.Text.ToDouble() * 10).ToLong(); }
 
@@ -206,7 +202,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._70 {
                 DesktopInstance.UpdateSensorFromDatabase(this.Sensor.SensorID);
                 MessageBox.Show("Success");
                 DesktopInstance.SetMainContent(new SensorDetails(DesktopInstance.FindSensor(this.Sensor.SensorID)));
-            } catch (Exception ex) { MessageBox.Show("Error"); Desktop.Log("AdvancedEdit1: " + ex.Message); }
+            } catch (Exception ex) { MessageBox.Show("Error: " + ex.Message); Desktop.Log("AdvancedEdit1: " + ex.Message); }
         }
     }
 }

@@ -86,7 +86,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._72
 
         private void uxSave_Click(object sender, RoutedEventArgs e)
         {
-            if (new Version(Sensor.FirmwareVersion) > new Version("2.0.0.0"))
+            if (new Version(Sensor.FirmwareVersion) > new Version("2.0.0.0") || Sensor.SensorTypeID == 4)
             {
                 // Each reading is mapped by LinearInterpolation against the sensor's
                 // ZeroToFiveVolts low and high values onto 0 to 5.5, then scaled by 1000.
@@ -107,9 +107,12 @@ namespace ZalleDex.Views.Sensor.FenneTro._72
                     int X1 = (A1 * 20470 / Sensor.Calibration1).ToInt();
                     // X2 is roughly Calibration1 times A2 over A1. For example, A1 2000, A2 2500
                     // and Calibration1 12200 give X1 near 3355 and X2 near 15250.
-                    int X2 = (A2 * 20470 / X1).ToInt();
+                    if (X1 > 0)
+                    {
+                        int X2 = (A2 * 20470 / X1).ToInt();
 
-                    Sensor.Calibration1 = X2;
+                        Sensor.Calibration1 = X2;
+                    }
 
                 }
                 Sensor.Save();

@@ -288,18 +288,19 @@ namespace ZalleDex.Views.Sensor.FenneTro._74
                 this.Sensor.MeasurementsPerTransmission = uxMeasurementsPerTransmissionGrid.uxMesurementsPerTransmission.Text.ToInt();
 
                 // code for delay and validation
+                bool showPowerOptions = ConfigData.FindValue("AdvancedShowPowerOptions") == "True";
 
-                if (uxDelay.Text.ToInt() < 0 || string.IsNullOrEmpty(uxDelay.Text)) 
+                if (showPowerOptions && (uxDelay.Text.ToInt() < 0 || string.IsNullOrEmpty(uxDelay.Text))) 
                 {
                     this.Sensor.Calibration4 = 0;
                 }
 
-                if ((uxDelay.Text.ToInt()*1000) > 30000) 
+                if (showPowerOptions && (uxDelay.Text.ToInt()*1000) > 30000) 
                 {
                     this.Sensor.Calibration4 = 30000;
                 }
 
-                if (!String.IsNullOrWhiteSpace(uxDelay.Text))
+                if (showPowerOptions && !String.IsNullOrWhiteSpace(uxDelay.Text))
                 {
                     this.Sensor.Calibration4 = uxDelay.Text.ToLong() * 1000;
                 }
@@ -310,19 +311,21 @@ namespace ZalleDex.Views.Sensor.FenneTro._74
                 if (String.IsNullOrEmpty(uxMinMaxHystGrid.uxMinThreshold.Text)) this.Sensor.MinimumThreshold = BelvadorApplicationBase.DefaultMinimumThreshold;
                 // Thresholds are entered in volts and stored in thousandths, capped at 11000; for
                 // example, "12.5" gives 12500 and stores 11000, while "4.2" stores 4200.
-                if ((uxMinMaxHystGrid.uxMinThreshold.Text.ToDouble() * 1000.0).ToLong() > 11000) this.Sensor.MinimumThreshold = 11000;
+                else if ((uxMinMaxHystGrid.uxMinThreshold.Text.ToDouble() * 1000.0).ToLong() > 11000) this.Sensor.MinimumThreshold = 11000;
                 else this.Sensor.MinimumThreshold = (uxMinMaxHystGrid.uxMinThreshold.Text.ToDouble() * 1000.0).ToLong();
 
                 if (String.IsNullOrEmpty(uxMinMaxHystGrid.uxMaxThreshold.Text)) this.Sensor.MaximumThreshold = BelvadorApplicationBase.DefaultMaximumThreshold;
-                if ((uxMinMaxHystGrid.uxMaxThreshold.Text.ToDouble() * 1000.0).ToLong() > 11000) this.Sensor.MaximumThreshold = 11000;
+                else if ((uxMinMaxHystGrid.uxMaxThreshold.Text.ToDouble() * 1000.0).ToLong() > 11000) this.Sensor.MaximumThreshold = 11000;
                 // This runs after the minimum is set, so an entered maximum below the new minimum
                 // is raised to it; with a minimum of 5000, a maximum of "3" gives 3000 and stores
                 // 5000.
-                if (this.Sensor.MinimumThreshold > (uxMinMaxHystGrid.uxMaxThreshold.Text.ToDouble() * 1000.0).ToLong()) this.Sensor.MaximumThreshold = this.Sensor.MinimumThreshold;
+                else if (this.Sensor.MinimumThreshold > (uxMinMaxHystGrid.uxMaxThreshold.Text.ToDouble() * 1000.0).ToLong()) this.Sensor.MaximumThreshold = this.Sensor.MinimumThreshold;
                 else this.Sensor.MaximumThreshold = (uxMinMaxHystGrid.uxMaxThreshold.Text.ToDouble() * 1000.0).ToLong();
 
 
                 // power options code here
+                if (showPowerOptions)
+                {
 
                 if (uxDelay.Text.ToInt() < 0 || string.IsNullOrEmpty(uxDelay.Text)) 
                 {
@@ -343,6 +346,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._74
 
                 
                 this.Sensor.Calibration3 = uxPowerOptions.SelectedValue.ToInt();
+                }
               
 
                 this.Sensor.Recovery = uxRecoveryGrid.uxLinkModeTransmission.Text.ToInt();

@@ -81,7 +81,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._74
 
         private void uxSave_Click(object sender, RoutedEventArgs e)
         {
-            if (new Version(this.Sensor.FirmwareVersion) > new Version("2.0.0.0"))
+            if (new Version(this.Sensor.FirmwareVersion) > new Version("2.0.0.0") || this.Sensor.SensorTypeID == 4)
             {
                 var VoltLowtoValue = (uxLastDataMessage.Text.ToDouble().LinearInterpolation(ZeroToTenVolts.GetLowValue(Sensor.SensorID), 0, ZeroToTenVolts.GetHighValue(Sensor.SensorID), 11) * 1000).ToInt();
                 var VoltHightoValue = (uxLastDataMessage2.Text.ToDouble().LinearInterpolation(ZeroToTenVolts.GetLowValue(Sensor.SensorID), 0, ZeroToTenVolts.GetHighValue(Sensor.SensorID), 11) * 1000).ToInt();
@@ -98,7 +98,8 @@ namespace ZalleDex.Views.Sensor.FenneTro._74
 
 
                     int ActualVolt = (VoltLowtoValue * 20470 / (Sensor.Calibration1)).ToInt();
-                    Sensor.Calibration1 = (long)((VoltHightoValue * 20470 / ActualVolt));
+                    if (ActualVolt > 0)
+                        Sensor.Calibration1 = (long)((VoltHightoValue * 20470 / ActualVolt));
                 }
                 Sensor.Save();
                 DesktopInstance.UpdateSensorFromDatabase(Sensor.SensorID);

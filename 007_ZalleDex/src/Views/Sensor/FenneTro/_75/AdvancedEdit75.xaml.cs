@@ -143,6 +143,10 @@ namespace ZalleDex.Views.Sensor.FenneTro._75
                 {
                     throw new Exception("the minimum threshold can not be set Higher then the Maximum and the Maximum can not be set Lower then the Minimum.");
                 }
+                if (uxMinMaxHystGrid.uxPitchMinTxt.Text.ToInt() > uxMinMaxHystGrid.uxPitchMaxTxt.Text.ToInt())
+                {
+                    throw new Exception("the minimum threshold can not be set Higher then the Maximum and the Maximum can not be set Lower then the Minimum.");
+                }
                 if (((((uxMinMaxHystGrid.uxRollMaxTxt.Text == "" || uxMinMaxHystGrid.uxPitchMinTxt.Text == "") || uxMinMaxHystGrid.uxRollMinTxt.Text == "") || uxMinMaxHystGrid.uxPitchMaxTxt.Text == "")) && uxMeasurementsPerTransmissionGrid.uxMesurementsPerTransmission.Text.ToInt() > 1)
                 {
                     throw new Exception("Multiple measurements not supported without thresholds set.");
@@ -244,7 +248,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._75
             }
             catch (Exception x)
             {
-                MessageBox.Show("Error");
+                MessageBox.Show("Error: " + x.Message);
                 Desktop.Log("AdvancedEdit1: " + x.Message);
             }
         }

@@ -185,11 +185,11 @@ namespace ZalleDex.Views.Sensor.FenneTro._76
                 else
                     maskingTable["Cal2"] = "60";
 
-                // The raw report interval is compared with the raw buffer value, and the buffer is
-                // replaced by the interval times 60: with an interval of 0.5 and a buffer of 60,
-                // 0.5 < 60, so Cal2 becomes "30".
+                // The report interval and the buffer are both in minutes, and a buffer longer than
+                // the interval is capped at it: with an interval of 0.5 and a buffer of 60,
+                // 0.5 < 60, so Cal2 becomes "0.5".
                 if (Sensor.ReportInterval < maskingTable["Cal2"].ToDouble())
-                    maskingTable["Cal2"] = (Sensor.ReportInterval * 60.0).ToString();
+                    maskingTable["Cal2"] = Sensor.ReportInterval.ToString();
 
                 maskingTable["Cal3"] = uxHysteresisGrid.CalVal3Chk.IsChecked ? "1" : "0";
                 maskingTable["Cal4"] = uxHysteresisGrid.CalVal4cmbx.SelectedValue.ToString();

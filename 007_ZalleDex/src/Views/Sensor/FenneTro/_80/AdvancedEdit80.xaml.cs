@@ -206,6 +206,11 @@ namespace ZalleDex.Views.Sensor.FenneTro._80
                 Store["debounce"] = uxCalval3.uxStabilizationDelaytxtbx.Text;
                 NameValueCollection errors = new NameValueCollection();
                 Belvador.BelvadorApplicationBase.SetProfileSettings(Sensor, Store, ref errors);
+                if (Array.Exists(errors.AllKeys, key => errors[key] == "Invalid"))
+                {
+                    MessageBox.Show("ERROR: Edit Not successful!");
+                    return;
+                }
                
                
 #region Recovery

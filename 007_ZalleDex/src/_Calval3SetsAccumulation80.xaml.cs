@@ -55,7 +55,7 @@ namespace ZalleDex
             uxPulseEdge.ItemsSource = edgeList;
             // Calibration1 serves as the item index, with 0 selecting Positive Edge and 1 Negative
             // Edge; values outside the checked range fall back to index 0.
-            uxPulseEdge.SelectedIndex = (Sensor.Calibration1 <= 2 && Sensor.Calibration1 >= 0) ? Sensor.Calibration1.ToInt() : 0;
+            uxPulseEdge.SelectedIndex = (Sensor.Calibration1 <= 1 && Sensor.Calibration1 >= 0) ? Sensor.Calibration1.ToInt() : 0;
 
             // Calibration4 is divided by 1000 for display, so a stored 5000 shows as 5.
             uxStabilizationDelaytxtbx.Text =  (Sensor.Calibration4 / 1000).ToStringSafe();

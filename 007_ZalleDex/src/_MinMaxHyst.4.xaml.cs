@@ -43,7 +43,7 @@ public partial class _MinMaxHyst : UserControl, ISensor
 		}
 		else if(this.Sensor.BelvadorApplicationID == 32 || this.Sensor.BelvadorApplicationID == 41  )
 		{
-			this.uxHysteresis.Text = (this.Sensor.Hysteresis / 10).ToString( );
+			this.uxHysteresis.Text = (this.Sensor.Hysteresis / 10.0).ToString( "0.00" );
 			// These IDs store tenths, so a MaximumThreshold of 255 shows as 25.50.
 			this.uxMaxThreshold.Text = (this.Sensor.MaximumThreshold / 10.0).ToString( "0.00" );
 			this.uxMinThreshold.Text = (this.Sensor.MinimumThreshold / 10.0).ToString( "0.00" );

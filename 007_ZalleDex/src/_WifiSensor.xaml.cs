@@ -130,6 +130,8 @@ namespace ZalleDex
             Gateway gw = Gateway.LoadBySensorID(Sensor.SensorID);
             // LedActiveTime is set to 1 when the switch turns on and to 0 when it turns off, and
             // is saved at once.
+            if (gw == null)
+                return;
             gw.LedActiveTime = 1;
             gw.Save();
         }
@@ -137,6 +139,8 @@ namespace ZalleDex
         private void LED_Off(object sender, RoutedEventArgs e)
         {
             Gateway gw = Gateway.LoadBySensorID(Sensor.SensorID);
+            if (gw == null)
+                return;
             gw.LedActiveTime = 0;
             gw.Save();
         }

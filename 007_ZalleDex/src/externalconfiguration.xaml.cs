@@ -40,7 +40,8 @@ namespace ZalleDex
         {
             try
             {
-                SmtpClient client = new SmtpClient(uxSMTP.Text);
+                using (SmtpClient client = new SmtpClient(uxSMTP.Text))
+                {
                 client.Port = uxSMTPPort.Text.ToInt();
             
                 string password = ConfigData.FindValue("SMTPPassword");
@@ -50,7 +51,8 @@ namespace ZalleDex
 
                 client.EnableSsl = uxEnableSSL.IsChecked.ToBool();
 
-                MailMessage message = new MailMessage();
+                using (MailMessage message = new MailMessage())
+                {
                 message.From = new MailAddress(uxFromEmail.Text, uxFromName.Text);
                 message.To.Add(new MailAddress(uxToEmail.Text, uxFullName.Text));
                 message.Subject = "Sensor Notification Test";
@@ -61,6 +63,8 @@ namespace ZalleDex
                 this.Dispatcher.BeginInvoke(new Action<string>((String msg) => { 
                     MessageBox.Show(msg);
                 }), "Email sent! Check inbox to ensure delivery");
+                }
+                }
             }
             catch (Exception ex)
             {

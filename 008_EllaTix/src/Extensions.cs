@@ -275,7 +275,15 @@ namespace EllaTix
 
             foreach (var file in files)
             {
-                var asm = Assembly.LoadFile(file);
+                Assembly asm;
+                try
+                {
+                    asm = Assembly.LoadFile(file);
+                }
+                catch (BadImageFormatException)
+                {
+                    continue;
+                }
                 if (!references.Contains(asm.FullName))
                     AppDomain.CurrentDomain.Load(asm.FullName);
             }

@@ -133,7 +133,18 @@ namespace WIFI_ConsoleTool
 
         private void btn_Save_Click(object sender, EventArgs e)
         {
-            Array.Copy(BitConverter.GetBytes(Convert.ToUInt16(txt_ServerPort.Text)), 0, _ConfigurationPage, 10, 2);
+            ushort serverPort;
+            if (!UInt16.TryParse(txt_ServerPort.Text, out serverPort))
+            {
+                MessageBox.Show("Server port must be a number between 0 and 65535.");
+                return;
+            }
+            if (!IsStaticIPValid(txt_SensorIP.Text) || !IsStaticIPValid(txt_SubnetMask.Text) || !IsStaticIPValid(txt_DNSServer.Text) || !IsStaticIPValid(txt_DefaultGateway.Text))
+            {
+                MessageBox.Show("IP addresses must be in the form n.n.n.n with each part between 0 and 255.");
+                return;
+            }
+            Array.Copy(BitConverter.GetBytes(serverPort), 0, _ConfigurationPage, 10, 2);
             Array.Copy(ParseIP(txt_SensorIP.Text), 0, _ConfigurationPage, 16, 4);
             Array.Copy(ParseIP(txt_SubnetMask.Text), 0, _ConfigurationPage, 20, 4);
             Array.Copy(ParseIP(txt_DNSServer.Text), 0, _ConfigurationPage, 24, 4);
@@ -253,6 +264,20 @@ namespace WIFI_ConsoleTool
             }
 
             return address;
+        }
+
+        private bool IsStaticIPValid(string text)
+        {
+            if (string.IsNullOrEmpty(text))
+                return true;
+            string[] octets = text.Split('.');
+            if (octets.Length != 4)
+                return false;
+            byte b;
+            foreach (string s in octets)
+                if (!byte.TryParse(s, out b))
+                    return false;
+            return true;
         }
 
         private byte[] NullTermString(string str)

@@ -139,8 +139,9 @@ namespace WIFI_ConsoleTool
                 }
 
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
 
                 pbComAction.Text = "Open Port";
                 pbGetPorts.Enabled = true;
@@ -544,7 +545,10 @@ namespace WIFI_ConsoleTool
                 sw.WriteLine();
                 sw.Close();
             }
-            catch { }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
 
             //reset us
             SendMessageFromCommandString("RA");

@@ -13,10 +13,11 @@ namespace WirelessSensorGatewayAPI
 
         public static void WindowsServiceStart(string serviceName)
         {
-            ServiceController windowsController = new ServiceController(serviceName);
-
-            if (!IsWindowsServiceRunning(windowsController))
-                windowsController.Start();
+            using (ServiceController windowsController = new ServiceController(serviceName))
+            {
+                if (!IsWindowsServiceRunning(windowsController))
+                    windowsController.Start();
+            }
         }
 
         public static void WindowsServiceStop()
@@ -26,10 +27,11 @@ namespace WirelessSensorGatewayAPI
 		
         public static void WindowsServiceStop(string serviceName)
         {
-            ServiceController windowsController = new ServiceController(serviceName);
-
-            if (IsWindowsServiceRunning(windowsController))
-                windowsController.Stop();
+            using (ServiceController windowsController = new ServiceController(serviceName))
+            {
+                if (IsWindowsServiceRunning(windowsController))
+                    windowsController.Stop();
+            }
         }
 
         public static bool IsWindowsServiceRunning()
@@ -39,8 +41,10 @@ namespace WirelessSensorGatewayAPI
 		
         public static bool IsWindowsServiceRunning(string serviceName)
         {
-            ServiceController windowsController = new ServiceController(serviceName);
-            return IsWindowsServiceRunning(windowsController);
+            using (ServiceController windowsController = new ServiceController(serviceName))
+            {
+                return IsWindowsServiceRunning(windowsController);
+            }
         }
 		
         private static bool IsWindowsServiceRunning(ServiceController windowsServiceController)

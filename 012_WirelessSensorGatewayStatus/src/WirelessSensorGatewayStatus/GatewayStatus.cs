@@ -30,6 +30,7 @@ namespace WirelessSensorGatewayStatus
         private System.Timers.Timer _Timer_CheckStatus;                                  //checks status of gateway by sending RequestNetworkStatus
         private TcpClient _Client;                                             //TCP Client for gateway status notifications
         private Object clientLock = new object();                              //lock for client
+        private int _Connecting = 0;                                           //1 while a thread is running TCPConnect
         private static long _GatewayID;                                        //Gateway Id - updated by Network Status message
         public static long GatewayID { //property to expose GatewayId
             get { return _GatewayID; }
@@ -227,7 +228,7 @@ namespace WirelessSensorGatewayStatus
         //loop reading data and sending message to processResponse
         private void TCPConnect()
         {
-            if (!TCPClient.Connected)
+            if (!TCPClient.Connected && Interlocked.CompareExchange(ref _Connecting, 1, 0) == 0)
             {
                 try
                 {
@@ -282,7 +283,7 @@ namespace WirelessSensorGatewayStatus
                             if (read == 0)
                             {
 			                    //connection closed by other end
-                                continue;
+                                break;
                             }
                             byte[] message = new byte[read];
                             Array.Copy(readBuf, message, read);
@@ -304,7 +305,14 @@ namespace WirelessSensorGatewayStatus
                 }
                 finally
                 {
-                    CloseClientConnection();
+                    try
+                    {
+                        CloseClientConnection();
+                    }
+                    finally
+                    {
+                        Interlocked.Exchange(ref _Connecting, 0);
+                    }
                 }
             }
 
@@ -500,10 +508,10 @@ namespace WirelessSensorGatewayStatus
         private void RunServiceController(bool start)
         {
             var servicePath = String.Format("{0}\\WirelessSensorGatewayServiceController.exe", Path.GetDirectoryName(Application.ExecutablePath));
-            Process serviceCommand = Process.Start(new ProcessStartInfo { 
+            using (Process serviceCommand = Process.Start(new ProcessStartInfo { 
                                                                     FileName = servicePath, 
                                                                     Arguments = String.Format("{0} {1}",(start)? "start" : "stop","WirelessSensorGateway"), 
-                                                                    WindowStyle=ProcessWindowStyle.Hidden});
+                                                                    WindowStyle=ProcessWindowStyle.Hidden})) { }
         }
 
         //Starts the service and then connects the tcp client

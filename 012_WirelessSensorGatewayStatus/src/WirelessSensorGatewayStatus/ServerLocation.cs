@@ -168,16 +168,24 @@ namespace WirelessSensorGatewayStatus
 
             try
             {
-                endpoint = new IPEndPoint(Dns.GetHostAddresses(host)[0], port);
+                endpoint = new IPEndPoint(Dns.GetHostAddresses(host).FirstOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork), port);
                 authClient.Connect(endpoint);
             }
-            catch (Exception) { return false; }
+            catch (Exception) { authClient.Close(); return false; }
 
-            stream = authClient.GetStream();
-            stream.ReadTimeout = 10000;
+            try
+            {
+                stream = authClient.GetStream();
+                stream.ReadTimeout = 10000;
 
-            stream.Write(data, 0, data.Length);
-            stream.Flush();
+                stream.Write(data, 0, data.Length);
+                stream.Flush();
+            }
+            catch
+            {
+                authClient.Close();
+                throw;
+            }
 
             buffer = new byte[4096];
 

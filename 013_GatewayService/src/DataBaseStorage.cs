@@ -36,6 +36,8 @@ namespace GatewayService
                         LocalConfiguration.SetValue("DBVersion", newVersion.ToString());
                         value = newVersion.ToString();
                     }
+                    else
+                        throw;
                 }
 
                 if (string.IsNullOrEmpty(value))
@@ -66,7 +68,7 @@ namespace GatewayService
                         Database.ExecuteNonQuery(ds.Script);
                     }
                     catch
-                    { }
+                    { throw; }
                 }
             }
 
@@ -82,7 +84,7 @@ namespace GatewayService
                 Database.ExecuteNonQuery("DELETE FROM LocalConfiguration WHERE Key != 'DBVersion';");  //preserve the current version
             }
             catch
-            { }
+            { throw; }
         }
 
         public static void ClearMessages()

@@ -25,20 +25,23 @@ namespace GatewayService
         {
             _GatewayInstance = instance;
             _TcpListener = new TcpListener(IPAddress.Any, listeningPort);
+            _RunningClients = new List<TcpClient>();
             _TcpListener.Start();
             _TcpListener.BeginAcceptTcpClient(new AsyncCallback(HandleTCPRequestAsync), _TcpListener);
-            _RunningClients = new List<TcpClient>();
         }
 
         public void Dispose()
         {
             _TcpListener.Stop();
 
-            foreach (TcpClient client in _RunningClients)
-            { 
-                client.Close();
+            lock (_RunningClients)
+            {
+                foreach (TcpClient client in _RunningClients)
+                { 
+                    client.Close();
+                }
+                _RunningClients.Clear();
             }
-            _RunningClients.Clear();
         }
 
         private void HandleTCPRequestAsync(IAsyncResult ar)
@@ -75,7 +78,8 @@ namespace GatewayService
             try
             {
                 WirelessSensorGateway.Log("Client added to list", EventLogEntryType.Information, GatewayServiceEvent.Other);
-                _RunningClients.Add(tcpClient);
+                lock (_RunningClients)
+                    _RunningClients.Add(tcpClient);
                 stream.ReadTimeout = 10000;
 
                 int iBytesRead;
@@ -173,7 +177,8 @@ namespace GatewayService
                         return_buffer = new byte[] { 0xFF, (byte)type };
                     }
 
-                    SendData(return_buffer);
+                    stream.Write(return_buffer, 0, return_buffer.Length);
+                    stream.Flush();
                 }
             }
             catch(Exception ex)
@@ -182,6 +187,7 @@ namespace GatewayService
             }
             finally
             {
+                lock (_RunningClients)
                 if (_RunningClients.Contains(tcpClient))
                 {
                     WirelessSensorGateway.Log(DateTime.Now.ToString() + " Client removed from list Thread: " + Thread.CurrentThread.ManagedThreadId + ", ClientHandle: " + tcpClient.Client.Handle.ToString(), EventLogEntryType.Information, GatewayServiceEvent.Socket_Error);
@@ -195,6 +201,7 @@ namespace GatewayService
         {
             try
             {
+                lock (_RunningClients)
                 for (int i = _RunningClients.Count - 1; i >= 0; --i)
                 {
                     TcpClient tcpClient = _RunningClients[i];

@@ -369,9 +369,9 @@ namespace GatewayService
                     devID = BitConverter.ToUInt32(frame, CommandIndex + 1);
                     int RSSI, LQI;
                     RSSI = Convert.ToInt32(frame[CommandIndex + 5]);
-                    if (RSSI > 128) RSSI -= 256;
+                    if (RSSI > 127) RSSI -= 256;
                     LQI = Convert.ToInt32(frame[CommandIndex + 6]);
-                    if (LQI > 128) LQI -= 256;
+                    if (LQI > 127) LQI -= 256;
                     Volts = Convert.ToInt32(frame[CommandIndex + 7]);
                     Voltage = Convert.ToDouble(Volts + 150) / 100;
                     SensorType = Convert.ToInt32(BitConverter.ToUInt16(frame, CommandIndex + 8));
@@ -389,9 +389,9 @@ namespace GatewayService
 				case CMD_DATA_MESSAGE_DL:
                     devID = BitConverter.ToUInt32( frame, CommandIndex + 1 );
                     RSSI = Convert.ToInt32( frame[CommandIndex + 9] );
-                    if( RSSI > 128 ) RSSI -= 256;
+                    if( RSSI > 127 ) RSSI -= 256;
                     LQI = Convert.ToInt32( frame[CommandIndex + 10] );
-                    if( LQI > 128 ) LQI -= 256;
+                    if( LQI > 127 ) LQI -= 256;
                     Volts2 = Convert.ToInt32( frame[CommandIndex + 11] );
                     Voltage = Convert.ToDouble( Volts2 + 150 ) / 100;
                     SensorType = Convert.ToInt32( BitConverter.ToUInt16( frame, CommandIndex + 12 ) );

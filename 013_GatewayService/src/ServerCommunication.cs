@@ -29,6 +29,7 @@ namespace GatewayService
             catch (Exception exc)
             {
                 WirelessSensorGateway.Log("Could Not Connect to Server \r\n" + exc.Message, EventLogEntryType.Warning, GatewayServiceEvent.Server_Communication);
+                client.Close();
                 return null;
             }
 

@@ -184,6 +184,7 @@ namespace GatewayService
 
             if (!USBRadioWinAPI.RegisterForDeviceNotifications(devicePath, _AppHandle, interfaceID, ref hNotification))
             {
+                CloseDown();
                 Status = USB_State.Not_Present;
                 return false;
             }
@@ -350,6 +351,7 @@ namespace GatewayService
                 });
                 th.CurrentCulture = new CultureInfo("en-US");
                 th.Start(readBuf);
+                th.Join();
 
                 StartReading();
             }
@@ -366,7 +368,10 @@ namespace GatewayService
         public void SendMessageToUSB(MSAPI msg)
         {
             if (!USBRadioWinAPI.InterruptTransferOut(hWinUSB, pipeOutID, msg.frame, (UInt32)(msg.frame[1]+3)))
+            {
                 CloseDown();
+                return;
+            }
             LogSentMessage(msg);
         }
 

@@ -101,7 +101,7 @@ namespace GatewayService
                 {
                     if (_Timer_NewSensor == null)
                     {
-                        double intervalInSeconds = Convert.ToInt32(LocalConfiguration.FindValue("NewSensorCheck"));
+                        double intervalInSeconds = Convert.ToDouble(LocalConfiguration.FindValue("NewSensorCheck"));
                         if (intervalInSeconds <= 0) intervalInSeconds = 1440;
                         _Timer_NewSensor = new System.Timers.Timer(intervalInSeconds * 60 * 1000);
                         _Timer_NewSensor.Elapsed += new ElapsedEventHandler(Timer_NewSensor_Tick);
@@ -261,6 +261,8 @@ namespace GatewayService
                         
                         
                         response = Server.SendMessage(USB.GatewayID, eTCPCommand.SensorID_List, false, firstPacket ? 0 : SensorIDList.Count, payload);
+                        if (response == null)
+                            break;
 
                         if (response != null && firstPacket)
                             SensorIDList.Clear();
@@ -377,7 +379,7 @@ namespace GatewayService
                     double intervalInSeconds = Convert.ToDouble(LocalConfiguration.FindValue("Heartbeat"));
                     if (intervalInSeconds <= 0) intervalInSeconds = 1440;
                     Timer_Heartbeat.Interval = intervalInSeconds * 60 * 1000;
-                    intervalInSeconds = Convert.ToInt32(LocalConfiguration.FindValue("NewSensorCheck"));
+                    intervalInSeconds = Convert.ToDouble(LocalConfiguration.FindValue("NewSensorCheck"));
                     if (intervalInSeconds <= 0 || intervalInSeconds > 720)
                         intervalInSeconds = 720.0;//check at least twice a day
                     Timer_NewSensor.Interval = intervalInSeconds * 60 * 1000;
@@ -423,6 +425,7 @@ namespace GatewayService
                         try
                         {
                             bool moreDataFlag = false;
+                            bool moreDownFlag = false;
                             eTCPCommand param = eTCPCommand.Ack;
                             int downMessagesTotal = 0, downMessagesCount;
                             long LastStoredMessageId;
@@ -431,7 +434,8 @@ namespace GatewayService
                                 Thread thr = null;
                               
                                 downMessagesCount = 0;
-                                byte[] upMessages = BuildMessagePacket(gatewayID, out downMessagesCount, out moreDataFlag, out LastStoredMessageId);
+                                moreDownFlag = false;
+                                byte[] upMessages = BuildMessagePacket(param == eTCPCommand.Down_Messages ? 0 : gatewayID, out downMessagesCount, out moreDataFlag, out LastStoredMessageId);
                                 if (param == eTCPCommand.Down_Messages)
                                     downMessagesCount = downMessagesTotal;
                                 ServerResponse response = Server.SendMessage(gatewayID, param, moreDataFlag, downMessagesCount, upMessages);
@@ -477,6 +481,7 @@ namespace GatewayService
                                             {
                                                 param = eTCPCommand.Down_Messages;
                                                 downMessagesTotal += i;
+                                                moreDownFlag = true;
                                             }
                                             else
                                             {
@@ -504,7 +509,7 @@ namespace GatewayService
                                     //if response is null, that means there was a comm issue, dont try again
                                     break;
                                 }
-                            } while (moreDataFlag);
+                            } while (moreDataFlag || moreDownFlag);
                         }
                         catch (Exception ex)
                         {
@@ -1052,7 +1057,9 @@ namespace GatewayService
             if (heartbeat < 0 || heartbeat > 720) LocalConfiguration.SetDefault("Heartbeat");
             else LocalConfiguration.SetValue("Heartbeat", heartbeat.ToString());
             LocalConfiguration.SetValue("ConfigsUpdatedLocaly", "true");
-            Timer_Heartbeat.Interval = (heartbeat * 60 * 1000);
+            double interval = Convert.ToDouble(LocalConfiguration.FindValue("Heartbeat"));
+            if (interval <= 0) interval = 1440;
+            Timer_Heartbeat.Interval = (interval * 60 * 1000);
         }
 
         public void ResetDefaults()

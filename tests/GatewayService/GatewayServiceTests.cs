@@ -125,6 +125,16 @@ namespace Tests.GatewayService
             // ... and hands it down when the sensor next reports
             Assert.True(_Gateway.Radio.SendData(5003, new byte[] { 0x01 }));
             Assert.True(RunningGateway.WaitFor(() => _Gateway.RadioFrames(0x74, 5003).Any(f => f[8] == 0x07)));
+
+            // more than one response holds (7 of these fit in 1500 bytes): the rest is asked for in the same heartbeat
+            for (int n = 0; n < 8; n++)
+            {
+                byte[] longCommand = new byte[206];
+                longCommand[0] = 0x74;
+                Array.Copy(BitConverter.GetBytes(5001u), 0, longCommand, 1, 4);
+                _Gateway.Server.QueueDownMessage(longCommand);
+            }
+            Assert.True(RunningGateway.WaitFor(() => _Gateway.Server.Requests.Any(r => r.Command == GatewayServer.Down_Messages && r.Count == 7 && r.Payload.Length == 0)));
         }
 
         [Fact]

@@ -23,6 +23,7 @@ namespace WirelessSensorGatewayStatus
         private DateTime _PauseUntil = DateTime.Now;
         private TcpClient _Client;
         private object clientLock = new object();
+        private object connectLock = new object();
 
         #region " Construction "
 
@@ -165,7 +166,7 @@ namespace WirelessSensorGatewayStatus
 
         private void TCPConnect()
         {
-            if (!TCPClient.Connected)
+            if (!TCPClient.Connected && Monitor.TryEnter(connectLock))
             {
                 try
                 {
@@ -247,6 +248,7 @@ namespace WirelessSensorGatewayStatus
                 finally
                 {
                     CloseClientConnection();
+                    Monitor.Exit(connectLock);
                 }
             }
         }

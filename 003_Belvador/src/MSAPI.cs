@@ -546,7 +546,7 @@ namespace Belvador
                 int RSSI = 0;
                 if (Command == MSAPI.CMD_DATA_MESSAGE) RSSI = Convert.ToInt32(frame[CommandIndex + 5]);
                 else if (Command == MSAPI.CMD_DATA_MESSAGE_DL) RSSI = Convert.ToInt32(frame[CommandIndex + 9]);
-                if (RSSI > 128) RSSI -= 256;
+                if (RSSI >= 128) RSSI -= 256;
                 return RSSI;
             }
         }
@@ -557,7 +557,7 @@ namespace Belvador
                 int RSSI = 0;
                 if (Command == MSAPI.CMD_DATA_MESSAGE) RSSI = Convert.ToInt32(frame[CommandIndex + 6]);
                 else if (Command == MSAPI.CMD_DATA_MESSAGE_DL) RSSI = Convert.ToInt32(frame[CommandIndex + 10]);
-                if (RSSI > 128) RSSI -= 256;
+                if (RSSI >= 128) RSSI -= 256;
                 return RSSI;
             }
         }

@@ -24,5 +24,15 @@ namespace Tests.BelvadorProtocol
             MSAPI corrupted = new MSAPI(frame);
             Assert.NotEqual(corrupted.CalcFrameCRC(), corrupted.FrameCRC);
         }
+
+        [Fact]
+        public void SignalBytesOfADataMessageAreSigned()
+        {
+            byte[] cmdNdata = new byte[] { MSAPI.CMD_DATA_MESSAGE, 0x89, 0x13, 0, 0, 0x80, 0xCE, 0x01 };
+            MSAPI parsed = new MSAPI(new MSAPI(cmdNdata, MSAPI.OPTIONS_NONE).frame);
+
+            Assert.Equal(-128, parsed.DM_RssiInbound);
+            Assert.Equal(-50, parsed.DM_RssiOutbound);
+        }
     }
 }

@@ -383,7 +383,7 @@ namespace pribeDor
                 gatewayID = 3420;
                 label54.Invoke(new Action(() => { label54.Text += "\r\nResolving Host"; }));
 
-                ip = Dns.GetHostAddresses(host)[0];
+                ip = Dns.GetHostAddresses(host).FirstOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork);
 
 
                 label54.Invoke(new Action(() => { label54.Text += " - " + ip.ToString(); }));
@@ -452,6 +452,7 @@ namespace pribeDor
             catch (Exception)
             {
                 Log("TCP connection failed. Attempt aborted " + DateTime.UtcNow);
+                client.Close();
                 throw new Exception("TCP connection failed. Attempt aborted.");
 
             }
@@ -485,6 +486,7 @@ namespace pribeDor
                 catch
                 {
                     Log("a socket error has occured " + DateTime.UtcNow);
+                    client.Close();
                     throw new Exception("a socket error has occured");
 
                 }
@@ -565,6 +567,7 @@ namespace pribeDor
                         TimeSpan timeout = new TimeSpan(0, 0, 45);
                         serviceController.WaitForStatus(ServiceControllerStatus.Stopped, timeout);
                     }
+                    serviceController.Dispose();
                 }
                 if (DoesServiceExist("Enterprise Wireless Gateway Server", Environment.MachineName))
                 {
@@ -584,6 +587,7 @@ namespace pribeDor
                         serviceController.WaitForStatus(ServiceControllerStatus.Running, timeout);
 
                     }
+                    serviceController.Dispose();
 
                 }
                 label54.Invoke(new Action(() => { label54.Text += "\r\nService is Running"; }));

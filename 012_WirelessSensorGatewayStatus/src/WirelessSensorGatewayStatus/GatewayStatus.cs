@@ -239,7 +239,7 @@ namespace WirelessSensorGatewayStatus
 
                         // Construct the IP address from the server name
                         IPEndPoint serverEndPoint =
-                            new IPEndPoint(Dns.GetHostAddresses(address)[0], port);
+                            new IPEndPoint(Array.Find(Dns.GetHostAddresses(address), a => a.AddressFamily == AddressFamily.InterNetwork), port);
 
                         // open a TCP connection to the gateway server
                         TCPClient.Connect(serverEndPoint);

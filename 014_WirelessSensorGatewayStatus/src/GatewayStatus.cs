@@ -179,7 +179,7 @@ namespace WirelessSensorGatewayStatus
                         address = ConfigurationManager.AppSettings["StatusListenerAddress"];
                         port = Convert.ToInt32(ConfigurationManager.AppSettings["StatusListenerPort"]);
 
-                        ip = new IPEndPoint(Dns.GetHostAddresses(address)[0], port);
+                        ip = new IPEndPoint(Array.Find(Dns.GetHostAddresses(address), a => a.AddressFamily == AddressFamily.InterNetwork), port);
                         TCPClient.Connect(ip);
                     }
                     catch (ObjectDisposedException ex)
@@ -223,7 +223,7 @@ namespace WirelessSensorGatewayStatus
 
                             if (bytesRead == 0)
                             {
-                                continue;
+                                break;
                             }
 
                             byte[] data = new byte[bytesRead];
@@ -438,7 +438,7 @@ namespace WirelessSensorGatewayStatus
                 FileName = exe,
                 Arguments = string.Format("{0} {1}", (start ? "start" : "stop"), "WirelessSensorGateway"),
                 WindowStyle = ProcessWindowStyle.Hidden
-            });
+            })?.Dispose();
         }
 
         private void startServiceToolStripMenuItem_Click(object sender, EventArgs e)

@@ -70,7 +70,10 @@ namespace Belvador
             GlobalAPN.present = true;
 
             if (!USBRadioWinAPI.RegisterForDeviceNotifications(this.devicePath, this._WindowHandle, interfaceID, ref this.hNotification))
+            {
+                CloseDown();
                 return;
+            }
 
             if (!USBRadioWinAPI.InitializeDevice(this.hDevice, ref this.hWinUSB, ref this.pipeInID, ref this.pipeOutID))
                 CloseDown();
@@ -525,7 +528,10 @@ namespace Belvador
                 return String.Empty;
 
             if (!USBRadioWinAPI.InterruptTransferOut(this.hWinUSB, this.pipeOutID, msg.msp, (uint)(msg.msp[1] + 2)))
+            {
                 CloseDown();
+                return String.Empty;
+            }
 
             return msg.MSP_TX_SHandler();
         }
@@ -837,7 +843,10 @@ namespace Belvador
         public String MAPI_Sender(MSAPI msg)
         {
             if (!USBRadioWinAPI.InterruptTransferOut(this.hWinUSB, this.pipeOutID, msg.frame, (uint)(msg.frame[1] + 3)))
+            {
                 CloseDown();
+                return String.Empty;
+            }
 
             return msg.TX_SHandler();
         }

@@ -26,7 +26,16 @@ namespace Belvador.AutomatedTasks
             PacketCache cache = new PacketCache();
             foreach (InactivityNotification inactivityNotification in inactiveNotifications)
             {
-                DateTime theTime = TimeZone.GetLocalTimeById(DateTime.UtcNow, Account.Load(inactivityNotification.AccountID).TimeZoneID);
+                DateTime theTime;
+                try
+                {
+                    theTime = TimeZone.GetLocalTimeById(DateTime.UtcNow, Account.Load(inactivityNotification.AccountID).TimeZoneID);
+                }
+                catch (Exception lookup)
+                {
+                    lookup.Log("NotifyOfNonActivity.Run NotificationID: " + inactivityNotification.NotificationID + " ");
+                    continue;
+                }
 
                 if ((!triggerdNots.Contains(inactivityNotification.NotificationID)) &&
                     inactivityNotification.IsInNotificationWindow(theTime))

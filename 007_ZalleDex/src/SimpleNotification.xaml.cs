@@ -40,7 +40,8 @@ namespace ZalleDex
         {
             get
             {
-                return uxCompareValue.Text.ToDouble().ToString();
+                double val = uxCompareValue.Text.ToDouble();
+                return (val == double.MinValue ? 0 : val).ToString();
             }
             set
             {

@@ -55,7 +55,8 @@ namespace ZalleDex.Views.Sensor.FenneTro._1
         {
             get
             {
-                return this.uxCompareValue.Text.ToDouble().ToString();
+                double val = this.uxCompareValue.Text.ToDouble();
+                return (val == double.MinValue ? 0 : val).ToString();
             }
 
             set

@@ -48,7 +48,8 @@ namespace ZalleDex.Views.Sensor.FenneTro._19
             {
                 // Returns the box text run through ToInt and turned back into a string, not the
                 // raw text.
-                return EllaTix.Extensions.ToInt(uxCompareValue.Text).ToString();
+                int val = EllaTix.Extensions.ToInt(uxCompareValue.Text);
+                return (val == int.MinValue ? 0 : val).ToString();
             }
             set
             {

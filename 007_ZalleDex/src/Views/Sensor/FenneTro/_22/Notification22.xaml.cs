@@ -38,7 +38,7 @@ public partial class Notification22 : UserControl, IApplicationControlBase {
 	}
 
 	public string CompareValue {
-		get => this.uxCompareValue.Text.ToInt( ).ToString( );
+		get { int val = this.uxCompareValue.Text.ToInt( ); return (val == Int32.MinValue ? 0 : val).ToString( ); }
 		set {
 			int val = value.ToInt( );
 			// An Int32.MinValue result is shown as 0 rather than as that number.

@@ -45,13 +45,15 @@ namespace ZalleDex.Views.Sensor.FenneTro._24
         {
             get 
             {
-                            return this.uxCompareValue.Text.ToDouble().ToString();
+                            double val = this.uxCompareValue.Text.ToDouble();
+                            return (val == double.MinValue ? 0 : val).ToString();
             }
             set
             {
                 double result = value.ToDouble();
                 if (result == double.MinValue)
                     result = 0;
+                uxCompareValue.Text = result.ToString();
             }
         }
 

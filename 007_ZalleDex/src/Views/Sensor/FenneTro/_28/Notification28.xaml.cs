@@ -51,7 +51,8 @@ namespace ZalleDex.Views.Sensor.FenneTro._28
             {
                 // The string returned is the double's default formatting, not the raw text typed
                 // by the user.
-                return uxCompareValue.Text.ToDouble().ToString();
+                double val = uxCompareValue.Text.ToDouble();
+                return (val == double.MinValue ? 0 : val).ToString();
             }
             set
             {

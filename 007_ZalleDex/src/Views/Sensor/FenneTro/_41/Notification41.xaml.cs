@@ -54,12 +54,14 @@ namespace ZalleDex.Views.Sensor.FenneTro._41
         {
             get
             {
-                return uxCompareValue.Text.ToDouble().ToString();
+                double val = uxCompareValue.Text.ToDouble();
+                return (val == double.MinValue ? 0 : val).ToString();
             }
             set
             {
                 double d = value.ToDouble();
                 if (d == double.MinValue) d = 0;
+                uxCompareValue.Text = d.ToString();
             }
         }
 

@@ -26,7 +26,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._45
 
         public string CompareValue
         {
-            get { return this.uxCompareValue.Text.ToDouble().ToString(); }
+            get { double val = this.uxCompareValue.Text.ToDouble(); return (val == double.MinValue ? 0 : val).ToString(); }
             set
             {
                 double val = value.ToDouble();

@@ -59,13 +59,14 @@ namespace ZalleDex.Views.Sensor.FenneTro._47
             get
             {
                 double val = this.uxCompareValue.Text.ToDouble();
-                return val.ToString();
+                return (val == Double.MinValue ? 0 : val).ToString();
             }
             set
             {
                 double val = value.ToDouble();
                 if (val == Double.MinValue)
                     val = 0;
+                uxCompareValue.Text = val.ToString();
             }
         }
 

@@ -60,12 +60,13 @@ namespace ZalleDex.Views.Sensor.FenneTro._48
 
         public string CompareValue
         {
-            get { return this.uxCompareValue.Text.ToDouble().ToString(); }
+            get { double val = this.uxCompareValue.Text.ToDouble(); return (val == double.MinValue ? 0.0 : val).ToString(); }
             set 
             {
                 double t = value.ToDouble();
                 if(t==double.MinValue)
                     t = 0.0;
+                uxCompareValue.Text = t.ToString();
             }
         }
 

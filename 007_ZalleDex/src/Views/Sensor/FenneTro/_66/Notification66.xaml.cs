@@ -39,7 +39,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._66
 
         public string CompareValue
         {
-            get { return uxCompareValue.Text.ToDouble().ToString(); }
+            get { double val = uxCompareValue.Text.ToDouble(); return (val == double.MinValue ? 11.0 : val).ToString(); }
             set 
             {
                 double compareValue = value.ToDouble();

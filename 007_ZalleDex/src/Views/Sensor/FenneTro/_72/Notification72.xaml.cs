@@ -48,7 +48,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._72
 
         public string CompareValue
         {
-            get { return uxCompareValue.Text.ToDouble().ToString(); }
+            get { double val = uxCompareValue.Text.ToDouble(); return (val == Double.MinValue ? 0 : val).ToString(); }
             set
             {
                 double doubleValue = value.ToDouble();

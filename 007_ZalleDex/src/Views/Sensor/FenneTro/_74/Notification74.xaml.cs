@@ -41,7 +41,8 @@ namespace ZalleDex.Views.Sensor.FenneTro._74
         {
             get
             {
-                return uxCompareValue.Text.ToDouble().ToString();
+                double val = uxCompareValue.Text.ToDouble();
+                return (val == double.MinValue ? 0 : val).ToString();
             }
             set
             {

@@ -44,7 +44,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._75
 
 		public string CompareValue
 		{
-			get { return uxCompareValue.Text.ToDouble().ToString(); }
+			get { double val = uxCompareValue.Text.ToDouble(); return (val == double.MinValue ? 0 : val).ToString(); }
 			set
 			{
 				double f = value.ToDouble();

@@ -85,6 +85,14 @@ namespace ZalleDex
                 // untyped gateway, gets the section collapsed, and Save skips the gateway writes
                 // under the same test.
                 uxWifiSensor.Visibility = System.Windows.Visibility.Visible;
+
+                uxWifiSensor.uxFlashLED.IsChecked = g.LedActiveTime != 0;
+                uxWifiSensor.uxServerhostAddressTxtBox.Text = g.ServerHostAddress;
+                uxWifiSensor.uxPortText.Text = g.Port.ToString();
+                uxWifiSensor.staticIpAddressTextBox.Text = g.GatewayIP;
+                uxWifiSensor.uxGatewaySubnet.Text = g.GatewaySubnet;
+                uxWifiSensor.uxDefaultRouterIP.Text = g.DefaultRouterIP;
+                uxWifiSensor.uxGatewayDNS.Text = g.GatewayDNS;
             }
             else
             {

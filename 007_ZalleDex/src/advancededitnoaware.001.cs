@@ -65,7 +65,17 @@ namespace ZalleDex
             // This is the same condition the save handler uses, so the WiFi panel is visible
             // exactly when its values will be written.
             if (Sensor.IsWiFiSensor && _Gateway != null && _Gateway.GatewayType != null)
+            {
                 uxWifiSensor.Visibility = Visibility.Visible;
+
+                uxWifiSensor.uxFlashLED.IsChecked = _Gateway.LedActiveTime != 0;
+                uxWifiSensor.uxServerhostAddressTxtBox.Text = _Gateway.ServerHostAddress;
+                uxWifiSensor.uxPortText.Text = _Gateway.Port.ToString();
+                uxWifiSensor.staticIpAddressTextBox.Text = _Gateway.GatewayIP;
+                uxWifiSensor.uxGatewaySubnet.Text = _Gateway.GatewaySubnet;
+                uxWifiSensor.uxDefaultRouterIP.Text = _Gateway.DefaultRouterIP;
+                uxWifiSensor.uxGatewayDNS.Text = _Gateway.GatewayDNS;
+            }
             else
                 uxWifiSensor.Visibility = Visibility.Collapsed;
 

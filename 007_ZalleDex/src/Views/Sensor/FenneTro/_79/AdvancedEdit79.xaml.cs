@@ -248,7 +248,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._79
             }
             catch (Exception ex)
             {
-                MessageBox.Show("Error");
+                MessageBox.Show("Error: " + ex.Message);
                 Desktop.Log("AdvancedEdit1: " + ex.Message);
             }
         }

@@ -69,6 +69,7 @@ namespace ZalleDex
                 // The text is converted to Celsius when the box shows Fahrenheit, so the caller
                 // always receives Celsius.
                 Double temp = uxCompareValue.Text.ToDouble();
+                if (temp == Double.MinValue) return (21.111).ToString();
                
                 if (IsFahrenheit)
                     return ExtentionMethods.ToCelsius(temp).ToString();

@@ -80,6 +80,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._79
             get 
             { 
                 double value = this.uxCompareValue.Text.ToDouble();
+                if (value == double.MinValue) value = 0;
                 string ret = string.Empty;
                 
                 switch (_Scale)

@@ -34,8 +34,9 @@ namespace ZalleDex
 
                 if (obsValOhm > 0 && actValOhm > 0)
                 {
-                    int s1 = (obsValOhm * 20470 / Sensor.Calibration1).ToInt();
-                    Sensor.Calibration1 = (actValOhm * 20470 / s1);
+                    int s1 = (int)((long)obsValOhm * 20470 / Sensor.Calibration1);
+                    if (s1 > 0)
+                        Sensor.Calibration1 = (int)((long)actValOhm * 20470 / s1);
                 }
             }
 

@@ -18,7 +18,7 @@ namespace pribeDor
     }
 }
 
-// Named by Form1.3.cs's usings only.
+// Named by Form1.InitializeComponent.cs's usings only.
 namespace BelvadorEnterprise
 {
 }

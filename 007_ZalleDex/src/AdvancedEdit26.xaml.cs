@@ -63,9 +63,9 @@ namespace ZalleDex
         }
 
         /// <summary>
-        /// Only ever locks inputs: when the sensor can be updated, nothing here runs and the
-        /// controls keep their XAML state. The sync offset grid is disabled as a whole rather than
-        /// control by control.
+        /// Locks inputs when the sensor cannot be updated, then fills the Wi-Fi fields from the
+        /// sensor's gateway, as Save writes them back. The sync offset grid is disabled as a whole
+        /// rather than control by control.
         /// </summary>
         private void Page_Load(object sender, RoutedEventArgs e)
         {

@@ -58,8 +58,8 @@ namespace ZalleDex
         private void Page_Load(object sender, RoutedEventArgs e)
         {
             Sensor = Belvador.Sensor.Load(Sensor.SensorID);
-            // Loaded here only to decide whether the Wi‑Fi section is visible; Save loads the
-            // gateway again.
+            // Loaded here to decide whether the Wi‑Fi section is visible and to fill it; Save
+            // loads the gateway again.
             var g = Belvador.Gateway.LoadBySensorID(Sensor.SensorID);
             // Report Interval Setup
             uxReportIntervalGrid.uxReportIntervalSlider.Minimum = 1.00;

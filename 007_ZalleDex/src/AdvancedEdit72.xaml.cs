@@ -417,8 +417,8 @@ namespace ZalleDex
                     //PowerOption
                     if (uxPowerOptions.SelectedValue.ToInt() == 0)
                     {
-                        // Values 0–3 are copied as they are; with no selection, none of the branches
-                        // match and Calibration3 keeps its previous value.
+                        // Values 0–3 are copied as they are; with no selection, the null value
+                        // converts to 0 and Calibration3 becomes 0.
                         this.Sensor.Calibration3 = 0;
                     }
                     else if (uxPowerOptions.SelectedValue.ToInt() == 1)

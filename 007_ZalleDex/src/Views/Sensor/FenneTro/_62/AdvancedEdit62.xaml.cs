@@ -53,7 +53,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._62
         private void Page_Load(object sender, RoutedEventArgs e)
         {
             Sensor = Belvador.Sensor.Load(Sensor.SensorID);
-            // Used only for the visibility test below; Save fetches the gateway again.
+            // Used for the visibility test and the Wi‑Fi fields below; Save fetches the gateway again.
             var g = Belvador.Gateway.LoadBySensorID(Sensor.SensorID);
             // Report Interval Setup
             uxReportIntervalGrid.uxReportIntervalSlider.Minimum = 1.00;

@@ -197,7 +197,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._59
                 appBaseProperties["MinimumThreshold_Manual"] = uxMinMaxThresholdGrid.uxMinThreshold.Text;
                 appBaseProperties["MaximumThreshold_Manual"] = uxMinMaxThresholdGrid.uxMaxThreshold.Text;
                 appBaseProperties["delay"] = uxDelay.Text;
-                // The selected option's Value, 0 to 3, goes out as text.
+                // The selected option's Value, 0 to 3, goes out as text; with none selected, empty text.
                 appBaseProperties["power"] = uxPowerOptions.SelectedValue?.ToString() ?? "";
 
                 Sensor.SensorName = uxSensorNameGrid.uxSensorName.Text;

@@ -17,11 +17,11 @@ namespace ZalleDex
         {
             InitializeComponent();
         }
-        Desktop fm;
+        Desktop _DesktopInstance;
         public Desktop DesktopInstance
         {
-            get { return fm; }
-            set { fm = value; }
+            get { return _DesktopInstance; }
+            set { _DesktopInstance = value; }
         }
         public Belvador.Sensor Sensor
         {

@@ -27,11 +27,11 @@ namespace ZalleDex
         /// Both button handlers call through this Desktop, so it has to be assigned before either
         /// button is clicked.
         /// </summary>
-        Desktop gl;
+        Desktop _DesktopInstance;
         public Desktop DesktopInstance
         {
-            get { return gl; }
-            set { gl = value; }
+            get { return _DesktopInstance; }
+            set { _DesktopInstance = value; }
         }
         
         public AdvancedEdit26()

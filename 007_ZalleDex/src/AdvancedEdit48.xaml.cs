@@ -42,15 +42,15 @@ namespace ZalleDex
         /// Backing field for DesktopInstance; it stays null until the host assigns it, and
         /// uxSave_Click calls through it after saving.
         /// </summary>
-        private Desktop gs;
+        private Desktop _DesktopInstance;
 
         /// <summary>
         /// Method get and set DesktopInstance.
         /// </summary>
         public Desktop DesktopInstance
         {
-            get { return gs; }
-            set { gs = value; }
+            get { return _DesktopInstance; }
+            set { _DesktopInstance = value; }
         }
 
         /// <summary>

@@ -55,13 +55,13 @@ namespace ZalleDex
             #region Pulse Edge
             // Each item's Value is the stored Calibration1 code, so the selection maps straight to
             // it. A code outside 0–2, such as 5, falls back to 0, Positive Edge.
-            List<ComboboxPairs> quiteStateStrings = new List<ComboboxPairs>();
-            quiteStateStrings.Add(new ComboboxPairs("Positive Edge", 0));
-            quiteStateStrings.Add(new ComboboxPairs("Negative Edge", 1));
-            quiteStateStrings.Add(new ComboboxPairs("Both Edge", 2));
+            List<ComboboxPairs> pulseEdgeStrings = new List<ComboboxPairs>();
+            pulseEdgeStrings.Add(new ComboboxPairs("Positive Edge", 0));
+            pulseEdgeStrings.Add(new ComboboxPairs("Negative Edge", 1));
+            pulseEdgeStrings.Add(new ComboboxPairs("Both Edge", 2));
             uxPulseEdge.DisplayMemberPath = "Display";
             uxPulseEdge.SelectedValuePath = "Value";
-            uxPulseEdge.ItemsSource = quiteStateStrings;
+            uxPulseEdge.ItemsSource = pulseEdgeStrings;
 
             //Sanity check
             uxPulseEdge.SelectedValue = ((Sensor.Calibration1 <= 2 && Sensor.Calibration1 >= 0) ? Sensor.Calibration1.ToInt() : 0);

@@ -65,18 +65,18 @@ namespace ZalleDex
             cmbDataBits.ItemsSource = cbpData;
             cmbDataBits.SelectedValue = intCurrentValue1;
 
-            Dictionary<string, string> event1 = Belvador.GenericData.PariityValues();
-            List<ComboboxPairs> cbpEvent = new List<ComboboxPairs>();
+            Dictionary<string, string> parityValues = Belvador.GenericData.PariityValues();
+            List<ComboboxPairs> cbpParity = new List<ComboboxPairs>();
             int intCurrentValue2 = Belvador.GenericData.GetCalibrationByteValue(Sensor.Calibration1, Belvador.GenericData.SignificanceIndex.Cal3);
 
-            foreach (KeyValuePair<string, string> item in event1)
+            foreach (KeyValuePair<string, string> item in parityValues)
             {
                 ComboboxPairs temp = new ComboboxPairs(item.Value, item.Key);
-                cbpEvent.Add(temp);
+                cbpParity.Add(temp);
             }
             cmbParity.DisplayMemberPath = "Display";
             cmbParity.SelectedValuePath = "Values";
-            cmbParity.ItemsSource = cbpEvent;
+            cmbParity.ItemsSource = cbpParity;
             cmbParity.SelectedValue = intCurrentValue2;
 
 

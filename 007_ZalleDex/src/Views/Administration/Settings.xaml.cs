@@ -11,7 +11,7 @@ namespace ZalleDex.Views.Administration
     /// </summary>
     public partial class Settings : UserControl, IMainNavigation, IDesktopInstance
     {
-        private Desktop cb;
+        private Desktop _DesktopInstance;
 
         public Settings()
         {
@@ -20,7 +20,7 @@ namespace ZalleDex.Views.Administration
             uxChkAlert.IsChecked = Belvador.ConfigData.FindValue("DesktopAlertsOff").ToBool();
             uxChkAlertError.Content = "";
         }
-        public Desktop DesktopInstance { get { return cb; } set { cb = value; } }
+        public Desktop DesktopInstance { get { return _DesktopInstance; } set { _DesktopInstance = value; } }
         private void Save_Click(object sender, RoutedEventArgs e)
         {
             double result = 0;

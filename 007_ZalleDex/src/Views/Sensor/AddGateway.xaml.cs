@@ -41,7 +41,7 @@ namespace ZalleDex.Views.Sensor
 
         public void Save_Click(object sender, RoutedEventArgs e)
         {
-            bool goAhead = false;
+            bool hasInputError = false;
 
             uxSave.IsEnabled = false;
             uxCancel.IsEnabled = false;
@@ -53,16 +53,16 @@ namespace ZalleDex.Views.Sensor
             if (id == long.MinValue)
             {
                 uxErrorGatewayID.Content = "Invalid GatewayID";
-                goAhead = true;
+                hasInputError = true;
             }
 
             if (string.IsNullOrEmpty(uxGatewayCode.Text) || (id != long.MinValue && !Belvador.BelvadorUtil.ValidateCheckDigit(id, uxGatewayCode.Text)))
             {
                 uxErrorGatewayCode.Content = "Invalid Gateway Code";
-                goAhead = true;
+                hasInputError = true;
             }
 
-            if(goAhead)
+            if(hasInputError)
             {
                 uxSave.IsEnabled = true;
                 uxCancel.IsEnabled = true;

@@ -18,12 +18,12 @@ namespace ZalleDex.Views.Sensor.FenneTro._11
         public static readonly DependencyProperty SensorProperty =
             DependencyProperty.Register("Sensor", typeof(Belvador.Sensor), typeof(AdvancedEdit11), new UIPropertyMetadata(null));
 
-        private Desktop ed;
+        private Desktop _DesktopInstance;
 
         public Desktop DesktopInstance
         {
-            get { return ed; }
-            set { ed = value; }
+            get { return _DesktopInstance; }
+            set { _DesktopInstance = value; }
         }
 
 

@@ -32,11 +32,11 @@ namespace ZalleDex.Views.Sensor.FenneTro._12
         /// Backs DesktopInstance and is read only in uxSave_Click, after Sensor.Save, so the host
         /// must assign it before saving.
         /// </summary>
-        private Desktop dv;
+        private Desktop _DesktopInstance;
         public Desktop DesktopInstance
         {
-            get { return dv; }
-            set { dv = value; }
+            get { return _DesktopInstance; }
+            set { _DesktopInstance = value; }
         }
         /// <summary>
         /// Gets/Sets the current Sensor to be used.

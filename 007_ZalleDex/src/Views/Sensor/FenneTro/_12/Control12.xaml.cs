@@ -19,8 +19,8 @@ namespace ZalleDex.Views.Sensor.FenneTro._12
             InitializeComponent();
         }
         #region IDesktopInstance
-        private Desktop dw;
-        public Desktop DesktopInstance { get { return dw; } set { dw = value; } }
+        private Desktop _DesktopInstance;
+        public Desktop DesktopInstance { get { return _DesktopInstance; } set { _DesktopInstance = value; } }
         #endregion
 
         private string relay;

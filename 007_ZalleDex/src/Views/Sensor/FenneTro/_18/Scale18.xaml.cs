@@ -28,11 +28,11 @@ namespace ZalleDex.Views.Sensor.FenneTro._18
             DependencyProperty.Register("Sensor", typeof(Belvador.Sensor), typeof(Scale18), new UIPropertyMetadata(null));
 
         #region Desktop
-        private Desktop fw;
+        private Desktop _DesktopInstance;
         public Desktop DesktopInstance
         {
-            get { return fw; }
-            set { fw = value; }
+            get { return _DesktopInstance; }
+            set { _DesktopInstance = value; }
         }
         #endregion
         #endregion

@@ -18,12 +18,12 @@ public partial class AdvancedEdit21 : UserControl, ISensor, IDesktopInstance
         this.InitializeComponent();
     }
 
-    private Desktop gc;
+    private Desktop _DesktopInstance;
 
     public Desktop DesktopInstance
     {
-        get { return this.gc; }
-        set { this.gc = value; }
+        get { return this._DesktopInstance; }
+        set { this._DesktopInstance = value; }
     }
 
     public Belvador.Sensor Sensor

@@ -24,10 +24,10 @@ namespace ZalleDex.Views.Sensor.FenneTro._22
 
         public Desktop DesktopInstance
         {
-            get { return gg; }
-            set { gg = value; }
+            get { return _DesktopInstance; }
+            set { _DesktopInstance = value; }
         }
-        private Desktop gg;
+        private Desktop _DesktopInstance;
 
         public Scale22() 
         {

@@ -11,11 +11,11 @@ namespace ZalleDex.Views.Sensor.FenneTro._24
     /// </summary>
     public partial class AdvancedEdit24 : UserControl, ISensor, IDesktopInstance
     {
-        private Desktop fw;
+        private Desktop _DesktopInstance;
         public Desktop DesktopInstance
         {
-            get { return fw; }
-            set { fw = value; }
+            get { return _DesktopInstance; }
+            set { _DesktopInstance = value; }
         }
         
         public AdvancedEdit24()

@@ -10,11 +10,11 @@ namespace ZalleDex.Views.Sensor.FenneTro._24
     /// </summary>
     public partial class Calibrate24 : UserControl, ISensor, IDesktopInstance
     {
-        private Desktop fw;
+        private Desktop _DesktopInstance;
         public Desktop DesktopInstance
         {
-            get { return fw; }
-            set { fw = value; }
+            get { return _DesktopInstance; }
+            set { _DesktopInstance = value; }
         }
 
         public Calibrate24()

@@ -247,11 +247,11 @@ namespace ZalleDex.Views.Sensor.FenneTro._34
 					}
 					Gas_CO.TemperatureMaximumThreshold(this.Sensor, num3);
 				}
-				int hops = 1;
+				int measurementsPerTransmission = 1;
 				bool flag11 = !string.IsNullOrEmpty(this.uxMeasurementsPerTransmissionGrid.uxMesurementsPerTransmission.Text);
 				if (flag11)
 				{
-					hops = this.uxMeasurementsPerTransmissionGrid.uxMesurementsPerTransmission.Text.ToInt();
+					measurementsPerTransmission = this.uxMeasurementsPerTransmissionGrid.uxMesurementsPerTransmission.Text.ToInt();
 				}
 				bool isChecked = this.uxSyncGrid.uxtogsync.IsChecked;
 				int transmitOffset;
@@ -268,7 +268,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._34
 				this.Sensor.ActiveStateInterval = this.uxActiveStateIntervalGrid.uxActiveStateInterval.Text.ToDouble();
 				TimeSpan difference = DateTime.Now.Subtract(DateTime.UtcNow);
 				this.Sensor.SetTimeOfDayActive(this.uxStartEndTimeGrid.uxStartTime.Time.Subtract(difference), this.uxStartEndTimeGrid.uxEndTime.Time.Subtract(difference));
-				this.Sensor.MeasurementsPerTransmission = hops;
+				this.Sensor.MeasurementsPerTransmission = measurementsPerTransmission;
 				this.Sensor.MaximumNetworkHops = 1;
 				this.Sensor.TransmitOffset = transmitOffset;
 				this.Sensor.Recovery = this.uxRecoveryGrid.uxLinkModeTransmission.Text.ToInt();

@@ -11,10 +11,10 @@ namespace ZalleDex.Views.Sensor.FenneTro._42
     {
         public ZalleDex.Desktop DesktopInstance
         {
-            get { return go; }
-            set { go = value; }
+            get { return _DesktopInstance; }
+            set { _DesktopInstance = value; }
         }
-        private Desktop go;
+        private Desktop _DesktopInstance;
 
         public AdvancedEdit42()
         {

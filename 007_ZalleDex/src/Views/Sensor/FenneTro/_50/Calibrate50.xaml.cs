@@ -20,11 +20,11 @@ namespace ZalleDex.Views.Sensor.FenneTro._50
 
 		#region Private members
 
-		private Desktop gt;
+		private Desktop _DesktopInstance;
 		public Desktop DesktopInstance
 		{
-			get { return gt; }
-			set { gt = value; }
+			get { return _DesktopInstance; }
+			set { _DesktopInstance = value; }
 		}
 
 		#endregion

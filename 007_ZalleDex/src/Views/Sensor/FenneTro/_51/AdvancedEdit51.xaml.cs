@@ -14,11 +14,11 @@ namespace ZalleDex.Views.Sensor.FenneTro._51
 
 		#region Private members
 
-		private Desktop gu;
+		private Desktop _DesktopInstance;
 		public Desktop DesktopInstance
 		{
-			get { return gu; }
-			set { gu = value; }
+			get { return _DesktopInstance; }
+			set { _DesktopInstance = value; }
 		}
 		public Belvador.Sensor Sensor
 		{

@@ -27,16 +27,16 @@ namespace ZalleDex.Views.Sensor.FenneTro._65
             set { DataContext = value; }
         }
 
-        private Desktop ig;
+        private Desktop _DesktopInstance;
         public Desktop DesktopInstance
         {
             get
             {
-                return ig;
+                return _DesktopInstance;
             }
             set
             {
-                ig = value;
+                _DesktopInstance = value;
             }
         }
 

@@ -26,11 +26,11 @@ namespace ZalleDex.Views.Sensor.FenneTro._71
             set { this.DataContext = value; }
         }
 
-        private Desktop hm;
+        private Desktop _DesktopInstance;
         public Desktop DesktopInstance
         {
-            get { return hm; }
-            set { hm = value; }
+            get { return _DesktopInstance; }
+            set { _DesktopInstance = value; }
         }
 
         public AdvancedEdit71()

@@ -13,16 +13,16 @@ namespace ZalleDex.Views.Sensor.FenneTro._74
             InitializeComponent();
         }
 
-        private Desktop hs;
+        private Desktop _DesktopInstance;
         public Desktop DesktopInstance
         {
             get
             {
-                return hs;
+                return _DesktopInstance;
             }
             set
             {
-                hs = value;
+                _DesktopInstance = value;
             }
         }
         public Belvador.Sensor Sensor

@@ -13,8 +13,8 @@ namespace ZalleDex.Views.Sensor.FenneTro._76
 {
     public partial class Control76 : UserControl, ZalleDex.ISensor, IDesktopInstance
     {
-        private Desktop jj;
-        public Desktop DesktopInstance { get => jj; set => jj = value; }
+        private Desktop _DesktopInstance;
+        public Desktop DesktopInstance { get => _DesktopInstance; set => _DesktopInstance = value; }
 
         public Control76()
         {

@@ -155,7 +155,7 @@ namespace Belvador
 
         public static bool Charge(long accountID, int MessagesToCharge)
         {
-            bool locked = false;
+            bool charged = false;
 
             List<RapidMessage> recList = new List<RapidMessage>();
 
@@ -165,7 +165,7 @@ namespace Belvador
                 {
                     recList.Add(rec);
                     rec.UsedMessages += MessagesToCharge;
-                    locked = true;
+                    charged = true;
 
                     break;
                 }
@@ -179,7 +179,7 @@ namespace Belvador
                 }
             }
 
-            if (locked)
+            if (charged)
             {
                 foreach (RapidMessage rec in recList)
                 {
@@ -189,7 +189,7 @@ namespace Belvador
                 }
             }
 
-            return locked;
+            return charged;
         }
 
         public static int LoadRemainingMessagesForAccount(long accountID)

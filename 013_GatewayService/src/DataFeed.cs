@@ -5,6 +5,7 @@ using System.Net.Sockets;
 using System.Net;
 using System.Diagnostics;
 using System.Threading;
+using System.Configuration;
 using WirelessSensorGatewayAPI;
 using EllaTix;
 
@@ -24,7 +25,9 @@ namespace GatewayService
         public DataFeed(WirelessSensorGateway instance, int listeningPort)
         {
             _GatewayInstance = instance;
-            _TcpListener = new TcpListener(IPAddress.Any, listeningPort);
+            // commands here reset, re-form or redirect the gateway with no sign-in: only this machine is served,
+            // unless StatusListenerAddress names another address to listen on (0.0.0.0: every one)
+            _TcpListener = new TcpListener(IPAddress.Parse(ConfigurationManager.AppSettings["StatusListenerAddress"] ?? "127.0.0.1"), listeningPort);
             _RunningClients = new List<TcpClient>();
             _TcpListener.Start();
             _TcpListener.BeginAcceptTcpClient(new AsyncCallback(HandleTCPRequestAsync), _TcpListener);

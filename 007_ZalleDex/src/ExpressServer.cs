@@ -191,6 +191,15 @@ namespace ZalleDex
 								continue;
 							}
 						}
+						else if (gateway != null && gateway.GatewayType?.StaticEncryptionKey != null && ResponseBuffer[12] != 11)
+						{
+							// a gateway that encrypts sends only its startup request in the clear: anything else gets a new key
+							packet.Response = 11;
+							byte[] buffer = ReturnStartupPacket(gateway, ResponseHeader(packet));
+							clientStream.Write(buffer, 0, buffer.Length);
+							clientStream.Flush();
+							continue;
+						}
 					}
 
 					packet.Power = BitConverter.ToUInt16(ResponseBuffer, 10);
@@ -332,6 +341,14 @@ namespace ZalleDex
 						udpListener.Client.SendTo(buffer, clientEndPoint);
 						return;
 					}
+				}
+				else if (gateway != null && gateway.GatewayType?.StaticEncryptionKey != null && Message[12] != 11)
+				{
+					// a gateway that encrypts sends only its startup request in the clear: anything else gets a new key
+					packet.Response = 11;
+					byte[] buffer = ReturnStartupPacket(gateway, ResponseHeader(packet));
+					udpListener.Client.SendTo(buffer, clientEndPoint);
+					return;
 				}
 
 				packet.Power = BitConverter.ToUInt16(Message, 10);

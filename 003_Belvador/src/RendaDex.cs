@@ -415,30 +415,34 @@ namespace Belvador
             if (message.isMDFMessage())
                 SendWaitingMessage_V10(message.msgID);
 
-            if (WMSGDict.ContainsKey(message.msgID))
+            // each frame is handled on its own thread: the queues are taken one thread at a time
+            lock (WMSGDict)
             {
-                if (WMSGDict[message.msgID].Count != 0)
+                if (WMSGDict.ContainsKey(message.msgID))
                 {
-                    MSP msg = WMSGDict[message.msgID].Peek();
-
-                    if (message.isSpuriousMessage())
-                        SendOutputMessage(MSP_Sender(msg));
-                    else if (message.isAck2Command(msg))
+                    if (WMSGDict[message.msgID].Count != 0)
                     {
-                        WMSGDict[message.msgID].Dequeue();
-                        if (WMSGDict[message.msgID].Count != 0)
-                        {
-                            msg = WMSGDict[message.msgID].Peek();
+                        MSP msg = WMSGDict[message.msgID].Peek();
+
+                        if (message.isSpuriousMessage())
                             SendOutputMessage(MSP_Sender(msg));
+                        else if (message.isAck2Command(msg))
+                        {
+                            WMSGDict[message.msgID].Dequeue();
+                            if (WMSGDict[message.msgID].Count != 0)
+                            {
+                                msg = WMSGDict[message.msgID].Peek();
+                                SendOutputMessage(MSP_Sender(msg));
+                            }
+                            else
+                            {
+                                byte[] data = new byte[] { 0x00, 0x00 };
+                                SendOutputMessage(MNP_Sender(message.msgID, 0xFF, data));
+                            }
                         }
                         else
-                        {
-                            byte[] data = new byte[] { 0x00, 0x00 };
-                            SendOutputMessage(MNP_Sender(message.msgID, 0xFF, data));
-                        }
+                            SendOutputMessage(MSP_Sender(msg));
                     }
-                    else
-                        SendOutputMessage(MSP_Sender(msg));
                 }
             }
 
@@ -492,7 +496,8 @@ namespace Belvador
 
         private void ClearSensorBoundMessages_V10()
         {
-            this.WMSGDict.Clear();
+            lock (WMSGDict)
+                this.WMSGDict.Clear();
         }
 
         public String MNP_SmartSender(Int64 id, UInt16 nodedesc, byte[] mnp)
@@ -504,14 +509,17 @@ namespace Belvador
                 return MSP_Sender(msg);
             }
 
-            if (!WMSGDict.ContainsKey(id))
-                WMSGDict.Add(id, new Queue<MSP>());
+            lock (WMSGDict)
+            {
+                if (!WMSGDict.ContainsKey(id))
+                    WMSGDict.Add(id, new Queue<MSP>());
 
-            if (WMSGDict[id].Count == 0)
-                SendWaitingMessage_V10(id);
+                if (WMSGDict[id].Count == 0)
+                    SendWaitingMessage_V10(id);
 
-            MSP m = new MSP((byte)0xA1, id, nodedesc, mnp);
-            WMSGDict[id].Enqueue(m);
+                MSP m = new MSP((byte)0xA1, id, nodedesc, mnp);
+                WMSGDict[id].Enqueue(m);
+            }
             String qD = "QD[" + id.ToString() + "] APN: Message Queued";
             return qD;
         }
@@ -712,28 +720,32 @@ namespace Belvador
             }
             else if (id != 0)
             {
-                if (WMSGDict_2.ContainsKey(id) && WMSGDict_2[id].Count != 0)
+                // each frame is handled on its own thread: the queues are taken one thread at a time
+                lock (WMSGDict_2)
                 {
-                    MSAPI temp_msg = WMSGDict_2[id].Peek();
-                    if (msg.isAck2Command(temp_msg))
+                    if (WMSGDict_2.ContainsKey(id) && WMSGDict_2[id].Count != 0)
                     {
-                        WMSGDict_2[id].Dequeue();
-                        if (WMSGDict_2[id].Count != 0)
+                        MSAPI temp_msg = WMSGDict_2[id].Peek();
+                        if (msg.isAck2Command(temp_msg))
                         {
-                            temp_msg = WMSGDict_2[id].Peek();
-                            SendOutputMessage(MAPI_Sender(temp_msg));
+                            WMSGDict_2[id].Dequeue();
+                            if (WMSGDict_2[id].Count != 0)
+                            {
+                                temp_msg = WMSGDict_2[id].Peek();
+                                SendOutputMessage(MAPI_Sender(temp_msg));
+                            }
+                            else
+                            {
+                                Send_MessageQueuedNotfication(id, false);
+                            }
                         }
                         else
-                        {
-                            Send_MessageQueuedNotfication(id, false);
-                        }
+                            SendOutputMessage(MAPI_Sender(temp_msg));
                     }
-                    else
-                        SendOutputMessage(MAPI_Sender(temp_msg));
-                }
-                else if (msg.IsSensorWaiting)
-                {
-                    Send_MessageQueuedNotfication(id, false);
+                    else if (msg.IsSensorWaiting)
+                    {
+                        Send_MessageQueuedNotfication(id, false);
+                    }
                 }
             }
 
@@ -808,7 +820,8 @@ namespace Belvador
 
         private void ClearSensorBoundMessages_V20()
         {
-            this.WMSGDict_2.Clear();
+            lock (WMSGDict_2)
+                this.WMSGDict_2.Clear();
         }
 
         public String MAPI_SmartSender(byte[] apiFrame)
@@ -826,13 +839,16 @@ namespace Belvador
 
             if (address != 0)
             {
-                if (!this.WMSGDict_2.ContainsKey(address))
-                    this.WMSGDict_2.Add(address, new Queue<MSAPI>());
+                lock (WMSGDict_2)
+                {
+                    if (!this.WMSGDict_2.ContainsKey(address))
+                        this.WMSGDict_2.Add(address, new Queue<MSAPI>());
 
-                if (this.WMSGDict_2[address].Count == 0)
-                    Send_MessageQueuedNotfication(address, true);
+                    if (this.WMSGDict_2[address].Count == 0)
+                        Send_MessageQueuedNotfication(address, true);
 
-                this.WMSGDict_2[address].Enqueue(apiMSG);
+                    this.WMSGDict_2[address].Enqueue(apiMSG);
+                }
                 String qD = "QD[" + address.ToString() + "] APN: Message Queued";
                 return qD;
             }
@@ -1085,7 +1101,7 @@ namespace Belvador
 
             if (GlobalAPN.ProtocolVersion == 0)
             {
-                timeStamp = (UInt32)((DateTime.UtcNow.Hour * 7200 + DateTime.UtcNow.Minute * 120 + DateTime.UtcNow.Second) * 2);
+                timeStamp = (UInt32)((DateTime.UtcNow.Hour * 3600 + DateTime.UtcNow.Minute * 60 + DateTime.UtcNow.Second) * 2);
             }
             else
             {

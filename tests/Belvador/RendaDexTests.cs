@@ -42,6 +42,11 @@ namespace Tests.BelvadorProtocol
             Assert.Equal("2.0", GlobalAPN.VersionEnumerator);
             Assert.Equal(GatewayId, GlobalAPN.SID);
             Assert.Equal(15, GlobalAPN.Channel);
+
+            // the first network state goes out before the protocol version is known (0): half-seconds of the UTC day
+            byte[] state = Array.Find(_Simulator.ReceivedFrames, f => f[3] == 0x21);
+            double halfSeconds = DateTime.UtcNow.TimeOfDay.TotalSeconds * 2;
+            Assert.InRange(BitConverter.ToUInt32(state, 5), halfSeconds - 20, halfSeconds);
         }
 
         [Fact]

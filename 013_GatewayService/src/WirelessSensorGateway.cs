@@ -467,7 +467,8 @@ namespace GatewayService
                                         case eTCPCommand.Down_Messages:
                                             //Clear tranmitted messages if this is the first iteration
                                             if (downMessagesTotal == 0)
-                                                OutboundMessageQueues.Clear();
+                                                lock (OutboundMessageQueues)
+                                                    OutboundMessageQueues.Clear();
                                            
                                                
                                             int i = 0, StartIndex = 0;
@@ -749,17 +750,21 @@ namespace GatewayService
 
             if (intendedAddress != 0)
             {
-                //Setup Queue for node address if it doesn't exist
-                if (!OutboundMessageQueues.ContainsKey(intendedAddress))
-                    OutboundMessageQueues.Add(intendedAddress, new Queue<MSAPI>());
-
-                //Notify other sensor there are messages to be sent
-                if (OutboundMessageQueues[intendedAddress].Count == 0)
+                // the heartbeat thread and the USB frames both use the queues: one thread at a time
+                lock (OutboundMessageQueues)
                 {
-                    SendFormatedMessageToUSB(USBCommands.MessageQueuedNotfication(intendedAddress));
-                }
+                    //Setup Queue for node address if it doesn't exist
+                    if (!OutboundMessageQueues.ContainsKey(intendedAddress))
+                        OutboundMessageQueues.Add(intendedAddress, new Queue<MSAPI>());
 
-                OutboundMessageQueues[intendedAddress].Enqueue(msg);
+                    //Notify other sensor there are messages to be sent
+                    if (OutboundMessageQueues[intendedAddress].Count == 0)
+                    {
+                        SendFormatedMessageToUSB(USBCommands.MessageQueuedNotfication(intendedAddress));
+                    }
+
+                    OutboundMessageQueues[intendedAddress].Enqueue(msg);
+                }
 
                 if ((msg.Options & 2) == 2)
                     USB.SendMessageToUSB(msg);
@@ -791,31 +796,34 @@ namespace GatewayService
             }
             else if (mySource != 0)
             {
-                if ((OutboundMessageQueues.ContainsKey(mySource)) && (OutboundMessageQueues[mySource].Count != 0))
+                lock (OutboundMessageQueues)
                 {
-                    doWeHaveQueueToSend = true;
-                    MSAPI response = OutboundMessageQueues[mySource].Peek();
-                    if (msapi.isAck2Command(response))
+                    if ((OutboundMessageQueues.ContainsKey(mySource)) && (OutboundMessageQueues[mySource].Count != 0))
                     {
-                        boothadAck = true;
-                        OutboundMessageQueues[mySource].Dequeue();
-                        if (OutboundMessageQueues[mySource].Count != 0)
+                        doWeHaveQueueToSend = true;
+                        MSAPI response = OutboundMessageQueues[mySource].Peek();
+                        if (msapi.isAck2Command(response))
                         {
-                            aSendNewFromQueueRequired = true;
-                            response = OutboundMessageQueues[mySource].Peek();
-                            USB.SendMessageToUSB(response);
+                            boothadAck = true;
+                            OutboundMessageQueues[mySource].Dequeue();
+                            if (OutboundMessageQueues[mySource].Count != 0)
+                            {
+                                aSendNewFromQueueRequired = true;
+                                response = OutboundMessageQueues[mySource].Peek();
+                                USB.SendMessageToUSB(response);
+                            }
+                            else {
+                                SendFormatedMessageToUSB(USBCommands.ClearMessageQueuedNotfication(mySource));
+                            }
                         }
                         else {
-                            SendFormatedMessageToUSB(USBCommands.ClearMessageQueuedNotfication(mySource));
+                            USB.SendMessageToUSB(response);
                         }
                     }
-                    else {
-                        USB.SendMessageToUSB(response);
+                    else if (msapi.IsSensorWaiting)
+                    {
+                        SendFormatedMessageToUSB(USBCommands.ClearMessageQueuedNotfication(mySource));
                     }
-                }
-                else if (msapi.IsSensorWaiting)
-                {
-                    SendFormatedMessageToUSB(USBCommands.ClearMessageQueuedNotfication(mySource));
                 }
             }
            

@@ -123,7 +123,7 @@ namespace WirelessSensorGatewayAPI {
                         int sensorDataLength = (int)packet[10];
                         packetLength = 11 + sensorDataLength;
                     } else
-                        packetLength = packet.Length;
+                        packetLength = 11;
                     break;
                 case (byte)eMessageType.NetworkStatus:
                     packetLength = 9;
@@ -142,7 +142,7 @@ namespace WirelessSensorGatewayAPI {
                     break;
             }
             if (packetLength > packet.Length)
-                packetLength = packet.Length;
+                return new byte[0]; // the rest has not arrived yet: packet is left whole for the next read
             ret = new byte[packetLength];
             remainderLength = packet.Length - packetLength;
 

@@ -22,6 +22,7 @@ namespace WirelessSensorGatewayStatus
         private System.Timers.Timer _Timer_CheckStatus;
         private DateTime _PauseUntil = DateTime.Now;
         private TcpClient _Client;
+        private byte[] _Pending = new byte[0]; // a packet whose rest has not arrived yet
         private object clientLock = new object();
         private object connectLock = new object();
 
@@ -202,6 +203,7 @@ namespace WirelessSensorGatewayStatus
                     stream.Flush();
 
                     byte[] inBuffer = new byte[4096];
+                    _Pending = new byte[0];
                     int bytesRead = 0;
 
                     while (true)
@@ -226,8 +228,9 @@ namespace WirelessSensorGatewayStatus
                                 break;
                             }
 
-                            byte[] data = new byte[bytesRead];
-                            Array.Copy(inBuffer, data, bytesRead);
+                            byte[] data = new byte[_Pending.Length + bytesRead];
+                            Array.Copy(_Pending, data, _Pending.Length);
+                            Array.Copy(inBuffer, 0, data, _Pending.Length, bytesRead);
                             this.ProcessResponse(data);
                         }
                         else
@@ -284,6 +287,8 @@ namespace WirelessSensorGatewayStatus
             {
                 //get the next packet, and place the rest in message
                 byte[] packet = GatewayMessage.NextPacket(ref message);
+                if (packet.Length == 0)
+                    break;
 
                 //the first byte is the request type
                 int type = packet[0];
@@ -333,6 +338,7 @@ namespace WirelessSensorGatewayStatus
                         break;
                 }
             }
+            _Pending = message;
         }
 
         public void SendRequestToGateway(byte[] buffer)

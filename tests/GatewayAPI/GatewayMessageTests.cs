@@ -27,6 +27,12 @@ namespace Tests.GatewayAPI
             Assert.Equal(4242, dm.SensorID);
             Assert.Equal(time, dm.UtcTime);
             Assert.Equal(new byte[] { 9, 8, 7 }, dm.Data);
+
+            // a packet whose rest has not arrived yet is left whole for the next read
+            byte[] cut = new byte[data.Length - 1];
+            Array.Copy(data, cut, cut.Length);
+            Assert.Empty(GatewayMessage.NextPacket(ref cut));
+            Assert.Equal(data.Length - 1, cut.Length);
         }
 
         [Fact]

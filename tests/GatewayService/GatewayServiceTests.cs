@@ -217,13 +217,15 @@ namespace Tests.GatewayService
                     while (_Pending.Length > 0)
                     {
                         byte[] packet = GatewayMessage.NextPacket(ref _Pending);
-                        if (packet.Length > 0 && packet[0] == (byte)answer)
+                        if (packet.Length == 0)
+                            break;   // the rest comes with the next read
+                        if (packet[0] == (byte)answer)
                             return packet;
                     }
                     byte[] buffer = new byte[4096];
                     int read = _Stream.Read(buffer, 0, buffer.Length);
                     Assert.True(read > 0, "the status listener closed the connection");
-                    _Pending = buffer.Take(read).ToArray();
+                    _Pending = _Pending.Concat(buffer.Take(read)).ToArray();
                 }
             }
 

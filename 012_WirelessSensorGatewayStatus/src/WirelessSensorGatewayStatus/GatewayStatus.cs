@@ -29,6 +29,7 @@ namespace WirelessSensorGatewayStatus
         private DateTime _PauseUntil = DateTime.Now;                                      //Pause messages to the gateway for this time period
         private System.Timers.Timer _Timer_CheckStatus;                                  //checks status of gateway by sending RequestNetworkStatus
         private TcpClient _Client;                                             //TCP Client for gateway status notifications
+        private byte[] _Pending = new byte[0];                                 //a packet whose rest has not arrived yet
         private Object clientLock = new object();                              //lock for client
         private int _Connecting = 0;                                           //1 while a thread is running TCPConnect
         private static long _GatewayID;                                        //Gateway Id - updated by Network Status message
@@ -263,6 +264,7 @@ namespace WirelessSensorGatewayStatus
 
                     //begin read
                     byte[] readBuf = new byte[4096];
+                    _Pending = new byte[0];
                     int read = 0;
                     while (true)
                     {
@@ -285,8 +287,9 @@ namespace WirelessSensorGatewayStatus
 			                    //connection closed by other end
                                 break;
                             }
-                            byte[] message = new byte[read];
-                            Array.Copy(readBuf, message, read);
+                            byte[] message = new byte[_Pending.Length + read];
+                            Array.Copy(_Pending, message, _Pending.Length);
+                            Array.Copy(readBuf, 0, message, _Pending.Length, read);
                             ProcessResponse(message);
                         }
                         else
@@ -349,6 +352,8 @@ namespace WirelessSensorGatewayStatus
             while (message.Length > 0)
             {
                 byte[] packet = GatewayMessage.NextPacket(ref message);
+                if (packet.Length == 0)
+                    break;
                 //Switch on message type
                 switch (packet[0])
                 {
@@ -401,6 +406,7 @@ namespace WirelessSensorGatewayStatus
                         break;
                 } // switch
             }// while packetlen > 0
+            _Pending = message;
         }
 
         //send request to gateway

@@ -50,7 +50,16 @@ namespace GatewayService
                         try
                         {
                             if (clientStream.DataAvailable)
+                            {
                                 size = clientStream.Read(data, 0, 4096);
+                                // a reply split across TCP segments: read on while its rest follows
+                                Thread.Sleep(100);
+                                while (clientStream.DataAvailable && size < data.Length)
+                                {
+                                    size += clientStream.Read(data, size, data.Length - size);
+                                    Thread.Sleep(100);
+                                }
+                            }
                         }
                         catch
                         {

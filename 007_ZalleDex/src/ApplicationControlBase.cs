@@ -173,6 +173,7 @@ namespace ZalleDex {
                     sensor.MaximumThreshold = (maxThreshold.ToDouble() * 1000).ToLong();
                     break;
                 case 2:
+                case 35:
                     #region -- Temperature --
                     sensor.MeasurementsPerTransmission = measurementsPerTransmission.ToInt();
                     sensor.TransmitOffset = transmissionOffset.ToInt();
@@ -241,6 +242,20 @@ namespace ZalleDex {
                     sensor.Hysteresis = (hysteresis.ToDouble() * 100.0).ToLong(); ;
                     sensor.MinimumThreshold = (minThreshold.ToDouble() * 100.0).ToLong();
                     sensor.MaximumThreshold = (maxThreshold.ToDouble() * 100.0).ToLong();
+                    break;
+                case 29:
+                case 30:
+                case 43:
+                    // scale and dewpoint as SetIntervalProfileSettings reads them; thresholds as it shows them (unscaled)
+                    sensor.MeasurementsPerTransmission = measurementsPerTransmission.ToInt();
+                    sensor.TransmitOffset = transmissionOffset.ToInt();
+                    if (isFahrenheit) Temperature.MakeFahrenheit(sensor.SensorID);
+                    else Temperature.MakeCelsius(sensor.SensorID);
+                    if (showDewpoint) Humidity.MakeDewpointVisible(sensor.SensorID);
+                    else Humidity.HideDewpoint(sensor.SensorID);
+                    sensor.Hysteresis = hysteresis.ToLong();
+                    sensor.MinimumThreshold = minThreshold.ToLong();
+                    sensor.MaximumThreshold = maxThreshold.ToLong();
                     break;
                 case 25:
                     throw new NotImplementedException();

@@ -51,8 +51,8 @@ public partial class _MinMaxHyst : UserControl, ISensor
 		else if(this.Sensor.BelvadorApplicationID == 34 )
 		{
 			this.uxHysteresis.Text = (this.Sensor.Hysteresis >> 16).ToString( );
-			this.uxMaxThreshold.Text = ((this.Sensor.MinimumThreshold >> 16) - 65336).ToString( );
-			this.uxMinThreshold.Text = ((this.Sensor.MaximumThreshold >> 16) - 500).ToString( );
+			this.uxMinThreshold.Text = ((this.Sensor.MinimumThreshold >> 16) - 65336).ToString( );
+			this.uxMaxThreshold.Text = ((this.Sensor.MaximumThreshold >> 16) - 500).ToString( );
 		}
 		else // we cover all the rest here
 		{

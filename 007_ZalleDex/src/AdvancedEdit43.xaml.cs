@@ -243,8 +243,9 @@ namespace ZalleDex
                 string name = uxSensorNameGrid.uxSensorName.Text;
                 Sensor.SensorName = name;
 
-                // Resets the active time window to two zero TimeSpans on every save.
-                Sensor.SetTimeOfDayActive(new TimeSpan(), new TimeSpan());
+                // The active time window from the start and end time editors, in UTC.
+                TimeSpan offset = DateTime.Now.Subtract(DateTime.UtcNow);
+                Sensor.SetTimeOfDayActive(uxStartEndTimeGrid.uxStartTime.Time.Subtract(offset), uxStartEndTimeGrid.uxEndTime.Time.Subtract(offset));
 
                 //save report interval, active state interval, and hysteresis
                 Sensor.ReportInterval = uxReportIntervalGrid.uxReportInterval.Text.ToDouble();

@@ -273,7 +273,8 @@ namespace ZalleDex
                 Sensor.SensorName = name;
 
                 //Update Sensor Time Stuff.
-                Sensor.SetTimeOfDayActive(new TimeSpan(0), new TimeSpan(0));
+                TimeSpan offset = DateTime.Now.Subtract(DateTime.UtcNow);
+                Sensor.SetTimeOfDayActive(uxStartEndTimeGrid.uxStartTime.Time.Subtract(offset), uxStartEndTimeGrid.uxEndTime.Time.Subtract(offset));
 
                 //Set Report Interval
                 Sensor.ReportInterval = uxReportIntervalGrid.uxReportInterval.Text.ToDouble();

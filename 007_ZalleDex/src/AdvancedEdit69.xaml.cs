@@ -224,9 +224,9 @@ namespace ZalleDex
                 String sensorNameValue = uxSensorNameGrid.uxSensorName.Text;
                 Sensor.SensorName = sensorNameValue;
 
-                // Every save sets a zero-to-zero time-of-day window, whatever the start and end
-                // time editors show.
-                Sensor.SetTimeOfDayActive(new TimeSpan(0), new TimeSpan(0));
+                // The time-of-day window from the start and end time editors, in UTC.
+                TimeSpan offset = DateTime.Now.Subtract(DateTime.UtcNow);
+                Sensor.SetTimeOfDayActive(uxStartEndTimeGrid.uxStartTime.Time.Subtract(offset), uxStartEndTimeGrid.uxEndTime.Time.Subtract(offset));
 
                 Sensor.ReportInterval = uxReportIntervalGrid.uxReportInterval.Text.ToDouble();
 

@@ -176,14 +176,15 @@ namespace ZalleDex.Views.Sensor.FenneTro._39
             {
                 // SensorName
                 string sensorName = this.uxSensorNameGrid.uxSensorName.Text;
-                // The time-of-day window is reset to zero for both start and stop.
+                // The time-of-day window comes from the start and stop editors.
                 // MinimumCommunicationFrequency comes from the sensor's current ReportInterval,
                 // not from a field on this screen: below 30 it is 60, otherwise it is twice the
                 // interval plus 5, so an interval of 60 gives 125.
                 this.Sensor.SensorName = sensorName;
 
-                // TimeOfDay (reset start and stop time to 0)
-                this.Sensor.SetTimeOfDayActive(new TimeSpan(0,0,0,0), new TimeSpan(0,0,0,0));
+                // TimeOfDay (start and stop time from the editors, in UTC)
+                TimeSpan offset = DateTime.Now.Subtract(DateTime.UtcNow);
+                this.Sensor.SetTimeOfDayActive(this.uxStartEndTimeGrid.uxStartTime.Time.Subtract(offset), this.uxStartEndTimeGrid.uxEndTime.Time.Subtract(offset));
 
                 // MeasurementsPerTransmission 
                 this.Sensor.MeasurementsPerTransmission = this.uxMeasurementPerTransmissionGrid.uxMesurementsPerTransmission.Text.ToInt();

@@ -163,7 +163,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._5
                 Sensor.SensorName = bSensorName;
 
                 TimeSpan close = DateTime.Now.Subtract(DateTime.UtcNow);
-                Sensor.SetTimeOfDayActive(new TimeSpan(0), new TimeSpan(0));
+                Sensor.SetTimeOfDayActive(uxStartEndTimeGrid.uxStartTime.Time.Subtract(close), uxStartEndTimeGrid.uxEndTime.Time.Subtract(close));
                 Sensor.ReportInterval = uxReportIntervalGrid.uxReportInterval.Text.ToDouble();
                 Sensor.ActiveStateInterval = uxActiveStateIntervalGrid.uxActiveStateInterval.Text.ToDouble();
                 Sensor.ReportInterval = uxReportIntervalGrid.uxReportInterval.Text.ToDouble();

@@ -156,7 +156,7 @@ namespace ZalleDex.Views.Sensor.FenneTro._80
                 Sensor.SensorName = sensorName;
 
                 var dif = DateTime.Now.Subtract(DateTime.UtcNow);
-                this.Sensor.SetTimeOfDayActive(new TimeSpan(0, 0, 0), new TimeSpan(0, 0, 0));
+                this.Sensor.SetTimeOfDayActive(uxStartEndTimeGrid.uxStartTime.Time.Subtract(dif), uxStartEndTimeGrid.uxEndTime.Time.Subtract(dif));
 
                 if (uxReportIntervalGrid.uxReportInterval.Text.ToDouble() < .017)
                     uxReportIntervalGrid.uxReportInterval.Text = "0.017";

@@ -410,7 +410,7 @@ namespace ZalleDex
                     (71, 'State Event Detection', 1),
                     (72, '0-5 Volt Meter', 0),
                     (73, 'Filtered Pulse Counter', 0),
-                    (74, '0-5 Volt Meter', 0),
+                    (74, '0-10 Volt Meter', 0),
                     (75, 'Pitch and Roll Tilt', 0),
                     (76, 'Relay Control', 0),
                     (78, 'True/False Event Detection', 1),

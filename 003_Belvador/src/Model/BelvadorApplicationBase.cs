@@ -62,7 +62,7 @@ namespace Belvador
                 case 24: return new Flex();
                 case 30: return new HumidityGPP();
                 case 40: return new VehicleSpeed();
-                case 74: return new ZeroToFiveVolts();
+                case 74: return new ZeroToTenVolts();
                 case 76: return new BasicControl();
                 case 77: return new GridEye();
                 case 79: return new Pressure50PSI();

@@ -114,7 +114,7 @@ namespace Belvador
         public static void SetHighValue(long sensorID, double value) { SensorAttribute.Set(sensorID, "highValue", value); }
     }
 
-    /// <summary>0-5 V input (74): as Analog over 0-5 V.</summary>
+    /// <summary>0-5 V input (72): as Analog over 0-5 V.</summary>
     public class ZeroToFiveVolts : Analog
     {
         protected override double FullScale { get { return 5; } }

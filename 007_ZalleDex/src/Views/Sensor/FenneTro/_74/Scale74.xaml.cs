@@ -34,9 +34,9 @@ namespace ZalleDex.Views.Sensor.FenneTro._74
 
 		public void Page_Load(object sender, RoutedEventArgs e)
 		{
-			ux0Value.Text = Belvador.ZeroToFiveVolts.GetLowValue(this.Sensor.SensorID).ToString();
-			ux1Value.Text = Belvador.ZeroToFiveVolts.GetHighValue(this.Sensor.SensorID).ToString();
-			uxLabel.Text = Belvador.ZeroToFiveVolts.GetLabel(this.Sensor.SensorID);
+			ux0Value.Text = Belvador.ZeroToTenVolts.GetLowValue(this.Sensor.SensorID).ToString();
+			ux1Value.Text = Belvador.ZeroToTenVolts.GetHighValue(this.Sensor.SensorID).ToString();
+			uxLabel.Text = Belvador.ZeroToTenVolts.GetLabel(this.Sensor.SensorID);
 		}
 
 		private void uxSave_Click(object sender, RoutedEventArgs e)

@@ -147,18 +147,18 @@ namespace ZalleDex
 
         private void StaticIPAddress_On(object sender, RoutedEventArgs e)
         {
-            // Turning the static IP switch on hides the IP address label, box and image; turning
-            // it off shows them.
-            staticIpAddressLabel.Visibility = Visibility.Collapsed;
-            staticIpAddressTextBox.Visibility = Visibility.Collapsed;
-            staticIpAddressimg.Visibility = Visibility.Collapsed;
+            // Turning the static IP switch on shows the IP address label, box and image to enter
+            // the address in; turning it off hides them.
+            staticIpAddressLabel.Visibility = Visibility.Visible;
+            staticIpAddressTextBox.Visibility = Visibility.Visible;
+            staticIpAddressimg.Visibility = Visibility.Visible;
         }
 
         private void StaticIPAddress_Off(object sender, RoutedEventArgs e)
         {
-            staticIpAddressLabel.Visibility = Visibility.Visible;
-            staticIpAddressTextBox.Visibility = Visibility.Visible;
-            staticIpAddressimg.Visibility = Visibility.Visible;
+            staticIpAddressLabel.Visibility = Visibility.Collapsed;
+            staticIpAddressTextBox.Visibility = Visibility.Collapsed;
+            staticIpAddressimg.Visibility = Visibility.Collapsed;
         }
     }
 }

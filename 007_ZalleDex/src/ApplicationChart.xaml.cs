@@ -97,7 +97,7 @@ namespace ZalleDex
 
         private void uxRefresh_Click(object sender, RoutedEventArgs e)
         {
-            BindChart();
+            UserControl_Loaded(sender, e); // builds the chart first when it was hidden at load, then binds it
         }
 
         public void Dispose()
